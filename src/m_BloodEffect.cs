@@ -71,7 +71,7 @@ public class m_BloodEffect : MonoBehaviour
     /// </summary>
     public void StartBloodEffect()
     {
-        if (QualityManager.CurrentQuality != QualityManager.QualityLevel.Low)//低质量没有血液效果
+        if (QualityManager.CurrentQuality != Quality.Low)//低质量没有血液效果
         {
             // Ignored while already showing, so a second hit does not restart the 0.2 second
             // window.

@@ -103,6 +103,7 @@ public class m_FightSceneManager : m_MonoSingleton<m_FightSceneManager>
     {
         CreatePlayer();
         ResetPlayerState();
+        sharkController.ShowModel();
     }
 
     /// <summary>

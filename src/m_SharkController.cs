@@ -637,13 +637,13 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 					isRushing = false;
 				}
 				else {
-					var temp = targetTrans.GetComponent<m_NpcController>();
+					var tempNpc = targetTrans.GetComponent<m_NpcController>();
 					// An NPC whose health is below one bite dies at once with no fight; equal
 					// health still starts a fight.
-					if(temp.NpcInfo.CurHp < playerInfo.AttackValue) {
+					if(tempNpc.NpcInfo.CurHp < playerInfo.AttackValue) {
 						animator.NormalAttackAnimShow();
 						AttackEndToIdel();
-						temp.SetDeadDirectly();
+						tempNpc.SetDeadDirectly();
 						isRushing = false;
 
 						SpeedFxStateSet(false);
@@ -651,8 +651,8 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 						m_MonoSingleton<m_AudioManager>.Instance.FishChew();
 					}
 					else {
-						SetPlayerToAttackState(temp);
-						temp.SetNpcAttackState();
+						SetPlayerToAttackState(tempNpc);
+						tempNpc.SetNpcAttackState();
 						isRushing = false;
 					}
 				}
@@ -1006,7 +1006,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		attackFx.transform.localScale = transform.localScale;
 		// On low quality the attack effect is disabled once here, and PlayAttackFx then skips it
 		// for the whole session.
-		if(QualityManager.CurrentQuality == QualityStatus.QualityLow) {			
+		if(QualityManager.CurrentQuality == Quality.Low) {			
 			attackFx.gameObject.SetActiveRecursively(false);
 			willShowAttackFx = false;
 		}
