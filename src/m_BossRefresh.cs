@@ -87,6 +87,7 @@ public class m_BossRefresh : MonoBehaviour
         //小鱼的动画因为是和模型在同一个物体上，所以和m_BossController 不同，需要分开添加脚本。
         goTrans.Find(bossID.ToString()).gameObject.AddComponent<m_AnimationEvent>();
         bossController.InitData(this, GetBossInfo(bossID));
+        bossController.ResetNpc(Vector3.zero);
 
         if (bossID != 1001)
         {

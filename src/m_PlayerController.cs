@@ -10,6 +10,8 @@ public class m_PlayerController : MonoBehaviour
 {
     // Drag for full steering, as a share of the screen height
     private const float DRAG_RANGE = 0.15f;
+    // Share of the range from which the drag counts as at its edge
+    private const float BORDER_RATIO = 0.9f;
 
     /// <summary>
     /// Raised at the player's first steering move.
@@ -58,7 +60,7 @@ public class m_PlayerController : MonoBehaviour
         if (!isMoving && dir == Vector2.zero)
             return;
 
-        isBorder = Mathf.Max(Mathf.Abs(drag.x), Mathf.Abs(drag.y)) >= 1f;
+        isBorder = Mathf.Max(Mathf.Abs(dir.x), Mathf.Abs(dir.y)) >= BORDER_RATIO;
         isMoving = true;
         if (!hasMoved)
         {
