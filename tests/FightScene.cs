@@ -119,9 +119,9 @@ public class FightScene : GameTest
 		bosses.AddComponent<m_BossRefresh>();
 
 		managers.SetActive(true);
+		camObj.SetActive(true);
 		ui.gameObject.SetActive(true);
 		game.SetActive(true);
-		camObj.SetActive(true);
 		sceneObj.SetActive(true);
 		factory.SetActive(true);
 		bosses.SetActive(true);
