@@ -119,7 +119,20 @@ public class HuntTests : FightScene
 	public void A_boss_killed_pays_its_gold_shows_the_reward_and_the_next_comes_40_s_later()
 	{
 		BuildFight();
+		GameObject bossCamera = new GameObject("BossCamera");
+		Make("StartPoint", bossCamera.transform);
+		Make("EndPoint", bossCamera.transform).transform.localPosition = new Vector3(0, 0, 10);
+		Make<Camera>("Camera", bossCamera.transform).gameObject.SetActive(false);
+		bossCamera.AddComponent<m_BossCameraShow>();
 		Frames(2);
+		bossCamera.SendMessage("OnTriggerEnter", shark.collider);
+		Assert.Equal(GameState.Pause, m_GameManager.gameState);
+		Frames(60);
+		Assert.True(bossCamera.transform.Find("Camera").gameObject.activeInHierarchy);
+		Frames(150);
+		Assert.Equal(GameState.Run, m_GameManager.gameState);
+		Assert.False(bossCamera.transform.Find("Camera").gameObject.activeInHierarchy);
+
 		m_BossController boss = GameObject.Find("Boss_1003").GetComponent<m_BossController>();
 		Target(boss.transform, 10f);
 		RushUntil(m_SharkState.Attack);
