@@ -101,4 +101,76 @@ public abstract class GameTest : IDisposable
 		UnityHost.PressKey(KeyCode.Escape);
 		UnityHost.Step();
 	}
+
+	protected static m_AudioManager BuildAudio(Transform parent)
+	{
+		GameObject audio = Make("AudioManager", parent);
+		foreach (string source in new[] { "BGM", "Button", "PageTurning", "Others", "Chew", "gameSource", "ContinueReward", "PlayerAttack", "EnemyAttack", "Tail" })
+			Make<AudioSource>(source, audio.transform);
+		return audio.AddComponent<m_AudioManager>();
+	}
+
+	protected static m_BlackBoardUI BuildBlackBoard(Transform parent)
+	{
+		GameObject board = Make("BlackBoard", parent);
+		Tween<TweenAlpha>("TweenAlpha", board.transform).gameObject.AddComponent<BoxCollider>();
+		Make<UISprite>("TweenAlpha", board.transform);
+		return board.AddComponent<m_BlackBoardUI>();
+	}
+
+	protected static m_ShopManager BuildShop(Transform parent)
+	{
+		GameObject shop = Make("Shop", parent);
+		Transform panel = Make("Shop_Panel", shop.transform).transform;
+		Transform tween = Tween<TweenScale>("Shop_Tween", panel).transform;
+		Make("Shop_Tween/Shop_Back/Coins_Button/Mask", panel);
+		Make("Shop_Tween/Shop_Back/Gems_Button/Mask", panel);
+		for (int i = 0; i < 6; i++)
+		{
+			Make("Gold_Parent/Gold_" + i + "/Buy_Button", tween);
+			Make("Gem_Parent/Gem_" + (i + 6) + "/Buy_Button", tween);
+		}
+		Make("UnityAds_Button/Mask", tween);
+		Tween<TweenAlpha>("Shop_Back", panel);
+		Make<UISprite>("Shop_Back", panel);
+		foreach (string counter in new[] { "Gold_Sprite", "Gem_Sprite" })
+		{
+			Tween<TweenPosition>(counter, panel);
+			Make<UISprite>(counter, panel);
+			Make<UILabel>(counter + "/Value_Label", panel);
+			Make<m_Counter>(counter + "/Value_Label", panel);
+		}
+		Tween<TweenPosition>("Back_Button", panel);
+		Make<UISprite>("Back_Button", panel);
+		panel.gameObject.SetActive(false);
+
+		TweenScale skipper = Tween<TweenScale>("Skipper", shop.transform);
+		GameObject recharge = Make("Skipper/Recharge_Button", shop.transform);
+		GameObject close = Make("Skipper/Close_Button", shop.transform);
+		UISprite currency = Make<UISprite>("Skipper/Currency_Sprite", shop.transform);
+		skipper.gameObject.SetActive(false);
+
+		m_ShopManager manager = shop.AddComponent<m_ShopManager>();
+		Set(manager, "skipperTween", skipper);
+		Set(manager, "rechargetButton", recharge);
+		Set(manager, "skipperCloseButton", close);
+		Set(manager, "rechargeCurrencySprite", currency);
+		return manager;
+	}
+
+	protected static m_SalePopup BuildSale(Transform parent)
+	{
+		Transform sale = Make("Sale_Popup", parent).transform;
+		Tween<TweenAlpha>("Back", sale);
+		Tween<TweenScale>("Board_Back", sale);
+		Make("Board_Back/Close_Button", sale);
+		Make<UISprite>("Board_Back/Buy_Button/Price_Sprite", sale);
+		Make<UISprite>("Board_Back/Board_Back/Sale_Not_Sprite", sale);
+		Make<UITexture>("Board_Back/Board_Back/Sale_Texture", sale);
+		Make<UISprite>("Board_Back/Board_Back/Description_Sprite", sale);
+		Make<UILabel>("Board_Back/Time_Label", sale);
+		m_SalePopup popup = sale.gameObject.AddComponent<m_SalePopup>();
+		sale.gameObject.SetActive(false);
+		return popup;
+	}
 }
