@@ -236,6 +236,7 @@ public class m_CharactorSelect : MonoBehaviour
         for (int i = 0; i < sharkID.Length; i++)
         {
             GameObject prefabInstantiated = (GameObject)GameObject.Instantiate(m_ResourcesManager.LoadCharactorModel((sharkID[i])));
+            prefabInstantiated.SetActiveRecursively(true);
             prefabInstantiated.transform.parent = modelParent;
             prefabInstantiated.transform.localEulerAngles = Vector3.up * 90;
             prefabInstantiated.transform.localPosition = Vector3.right * i * Border_X;

@@ -48,6 +48,7 @@ public class m_UnlockPopUp : MonoBehaviour {
 			Destroy(modelParent.GetChild(0).gameObject);
 		}
 		Transform modelTrans = (Instantiate(m_ResourcesManager.LoadCharactorModel(ID)) as GameObject).transform;
+		modelTrans.gameObject.SetActiveRecursively(true);
 		modelTrans.parent = modelParent;
 		// Layer 13 and the unlit shader are set so the model draws in the UI view.
 		m_Tools.ChangeObjsLayer(modelTrans, 13);

@@ -13,21 +13,6 @@ public class FightScene : GameTest
 	protected m_SharkController shark;
 	protected GameObject camObj;
 
-	/// <summary>A character prefab: inactive, with the children the scripts look up.</summary>
-	protected static GameObject CharacterPrefab(int id)
-	{
-		GameObject root = new GameObject(id.ToString());
-		root.SetActive(false);
-		Transform model = Make(id + "", root.transform).transform;
-		model.gameObject.AddComponent<Animation>();
-		Make<SkinnedMeshRenderer>(id == 1001 ? "Bone_0" : "Skin", model);
-		if (id != 1001)
-			Make("Bone0/Bone1/Bone_tou/Bone_zui", model);
-		Make("BloodPoint", root.transform);
-		Make("LockPoint", root.transform);
-		return root;
-	}
-
 	static void Register(string path, GameObject prefab)
 	{
 		UnityHost.RegisterResource(path, prefab);
@@ -224,15 +209,7 @@ public class FightScene : GameTest
 		Set(pausePopup, "soundState_Sprite", Make<UISprite>("Options/sound_Btn/State", pause));
 		pause.gameObject.SetActive(false);
 
-		Transform grade = Make("Grade_Popup", root).transform;
-		m_GradePopUp gradePopup = grade.gameObject.AddComponent<m_GradePopUp>();
-		foreach (string label in new[] { "attackOriginLabel", "healthOriginLabel", "attackTargetLabel", "healthTargetLabel", "costLabel" })
-			Set(gradePopup, label, Make<UILabel>("Board/" + label, grade));
-		gradePopup.upgradeBtn = Make("Board/Upgrade_Button", grade);
-		gradePopup.cancelBtn = Make("Board/Cancel_Button", grade);
-		Set(gradePopup, "tweenScale", Tween<TweenScale>("Board", grade));
-		Set(gradePopup, "tweenAlpha", Tween<TweenAlpha>("Back", grade));
-		grade.gameObject.SetActive(false);
+		m_GradePopUp gradePopup = BuildGrade(root);
 
 		Transform levelUp = Make("LevelUp_Effect", root).transform;
 		for (int i = 0; i < 3; i++)

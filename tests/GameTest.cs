@@ -173,4 +173,53 @@ public abstract class GameTest : IDisposable
 		sale.gameObject.SetActive(false);
 		return popup;
 	}
+
+	protected static m_DailyLoginPopUp BuildDailyLogin(Transform parent)
+	{
+		GameObject popup = Make("DailyLogin_Popup", parent);
+		popup.SetActive(false);
+		Tween<TweenAlpha>("Back", popup.transform);
+		Transform board = Tween<TweenScale>("Board_Sprite", popup.transform).transform;
+		Make("Close_Button", board);
+		Make("Ok_Button/Mask", board);
+		for (int day = 1; day <= 7; day++)
+		{
+			Tween<TweenAlpha>("Grid_Parent/Day_" + day + "/Check", board);
+			Make("Grid_Parent/Day_" + day + "/Mask", board);
+		}
+		Make("SelectNormalBack", board);
+		Make("Select7DayBack", board);
+		Make<UILabel>("Time_Label", board);
+		return popup.AddComponent<m_DailyLoginPopUp>();
+	}
+
+	protected static m_GradePopUp BuildGrade(Transform parent)
+	{
+		Transform grade = Make("Grade_Popup", parent).transform;
+		m_GradePopUp gradePopup = grade.gameObject.AddComponent<m_GradePopUp>();
+		foreach (string label in new[] { "attackOriginLabel", "healthOriginLabel", "attackTargetLabel", "healthTargetLabel", "costLabel" })
+			Set(gradePopup, label, Make<UILabel>("Board/" + label, grade));
+		gradePopup.upgradeBtn = Make("Board/Upgrade_Button", grade);
+		gradePopup.cancelBtn = Make("Board/Cancel_Button", grade);
+		Set(gradePopup, "tweenScale", Tween<TweenScale>("Board", grade));
+		Set(gradePopup, "tweenAlpha", Tween<TweenAlpha>("Back", grade));
+		grade.gameObject.SetActive(false);
+		return gradePopup;
+	}
+
+	/// <summary>A character prefab: inactive, with the children the scripts look up.</summary>
+	protected static GameObject CharacterPrefab(int id)
+	{
+		GameObject root = new GameObject(id.ToString());
+		root.SetActive(false);
+		root.AddComponent<Rigidbody>();
+		Transform model = Make(id + "", root.transform).transform;
+		model.gameObject.AddComponent<Animation>();
+		Make<SkinnedMeshRenderer>(id == 1001 ? "Bone_0" : "Skin", model);
+		if (id != 1001)
+			Make("Bone0/Bone1/Bone_tou/Bone_zui", model);
+		Make("BloodPoint", root.transform);
+		Make("LockPoint", root.transform);
+		return root;
+	}
 }

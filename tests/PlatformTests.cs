@@ -16,30 +16,11 @@ public class PlatformTests : GameTest
 		return platform;
 	}
 
-	static m_DailyLoginPopUp DailyLogin()
-	{
-		GameObject popup = new GameObject("DailyLogin");
-		popup.SetActive(false);
-		Tween<TweenAlpha>("Back", popup.transform);
-		Transform board = Tween<TweenScale>("Board_Sprite", popup.transform).transform;
-		Make("Close_Button", board);
-		Make("Ok_Button/Mask", board);
-		for (int day = 1; day <= 7; day++)
-		{
-			Tween<TweenAlpha>("Grid_Parent/Day_" + day + "/Check", board);
-			Make("Grid_Parent/Day_" + day + "/Mask", board);
-		}
-		Make("SelectNormalBack", board);
-		Make("Select7DayBack", board);
-		Make<UILabel>("Time_Label", board);
-		return popup.AddComponent<m_DailyLoginPopUp>();
-	}
-
 	[Fact]
 	public void The_daily_reward_gives_day_1_once_a_day_and_day_2_the_next_day()
 	{
 		StartPlatform();
-		m_DailyLoginPopUp popup = DailyLogin();
+		m_DailyLoginPopUp popup = BuildDailyLogin(null);
 		Transform board = popup.transform.Find("Board_Sprite");
 
 		popup.PopupShow(null);

@@ -92,7 +92,7 @@ namespace UnityEngine {
 		}
 
 		static Transform CloneTree(Transform src, Transform parent, Dictionary<Object, Object> map) {
-			GameObject g = new GameObject(src.name) { building = true, activeSelf = src.go.activeSelf, layer = src.go.layer, tag = src.go.tag };
+			GameObject g = new GameObject(src.name) { building = true, selfActive = src.go.selfActive, layer = src.go.layer, tag = src.go.tag };
 			map[src.go] = g;
 			map[src] = g.transform;
 			if (parent != null) g.transform.AttachRaw(parent);

@@ -60,7 +60,7 @@ namespace UnityEngine {
 
 	public sealed class GameObject : Object {
 		internal readonly List<Component> components = new List<Component>();
-		internal bool activeSelf = true;
+		internal bool selfActive = true;
 		internal bool isAsset;
 		internal bool keepOnLoad;
 		internal bool building;
@@ -87,17 +87,19 @@ namespace UnityEngine {
 			get {
 				if (destroyed || isAsset) return false;
 				for (Transform t = transform; t != null; t = t.parentT)
-					if (!t.go.activeSelf) return false;
+					if (!t.go.selfActive) return false;
 				return true;
 			}
 		}
 
+		public bool activeSelf { get { return selfActive; } }
+
 		/// <summary>Unity 4: reads as activeInHierarchy, writes activeSelf.</summary>
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
-		public void SetActive(bool value) { Engine.ChangeActive(this, () => activeSelf = value); }
+		public void SetActive(bool value) { Engine.ChangeActive(this, () => selfActive = value); }
 		public void SetActiveRecursively(bool value) {
 			Engine.ChangeActive(this, () => {
-				foreach (Transform t in transform.GetComponentsInChildren<Transform>(true)) t.go.activeSelf = value;
+				foreach (Transform t in transform.GetComponentsInChildren<Transform>(true)) t.go.selfActive = value;
 			});
 		}
 
