@@ -163,6 +163,7 @@ public class m_ShopManager : m_MonoSingleton<m_ShopManager> {
 	}
 	
 	public void ShowGoldShop(GameObject button) {
+		gameObject.active = true;
 		if(OnShopShow != null) {
 			OnShopShow();
 		}
@@ -196,6 +197,7 @@ public class m_ShopManager : m_MonoSingleton<m_ShopManager> {
 	}
 	
 	public void ShowGemShop(GameObject button) {
+		gameObject.active = true;
 		if(OnShopShow != null) {
 			OnShopShow();
 		}
@@ -249,6 +251,7 @@ public class m_ShopManager : m_MonoSingleton<m_ShopManager> {
 	}
 	
 	public void ShowRechargeSkipper(bool isGold) {
+		gameObject.active = true;
 		isShop = false;
 		this.isGold = isGold;
 		tweenAlpha.gameObject.active = true;

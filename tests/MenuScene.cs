@@ -24,6 +24,7 @@ public class MenuScene : GameTest
 	protected void BuildMenu()
 	{
 		m_GameData.isFirstIn = true;
+		m_GameData.willShowDailyReward = false;
 		m_MainUI.hasPushSalePopup = false;
 		m_GameManager.gameState = GameState.Start;
 		foreach (int id in m_GameManager.PLAYER_SHARK_ID)
@@ -108,12 +109,11 @@ public class MenuScene : GameTest
 		Make("Upgrade_Button", shark);
 		Make("Buy_Button", shark);
 		Make("Gold_Parent/GetMoney_Button", shark);
-		foreach (string counter in new[] { "Gold_Parent/Gold_Label", "Gold_Parent/Gem_Label", "InfoParent/Attack_Sprite/Attack_Label", "InfoParent/Health_Sprite/HP_Label", "InfoParent/Speed_Sprite/Speed_Label" })
+		foreach (string counter in new[] { "Gold_Parent/Gold_Label", "Gold_Parent/Gem_Label", "InfoParent/Attack_Sprite/Attack_Label", "InfoParent/Health_Sprite/HP_Label", "InfoParent/Speed_Sprite/Speed_Label", "InfoParent/Level_Parent" })
 		{
 			Make<UILabel>(counter, shark).text = "0";
-			Make<m_Counter>(counter, shark);
+			Set(Make<m_Counter>(counter, shark), "IsUserDefineValueChange", counter.StartsWith("InfoParent"));
 		}
-		Make<m_Counter>("InfoParent/Level_Parent", shark);
 		for (int i = 1; i <= 9; i++)
 			Make<UISprite>("InfoParent/Level_Parent/Level_Parent/Level_" + i, shark);
 		Make<UISprite>("InfoParent/Level_Parent/Level_Parent/Level_Dynamic", shark);
