@@ -35,6 +35,7 @@ public class FightScene : GameTest
 		m_GameData.survivalFator = 0;
 		m_SharkController.curState = m_SharkState.MovingIdel;
 		m_SharkController.targetTrans = null;
+		m_SharkController.LockGuideHandler = null;
 		m_BossRefresh.HaveBossNow = false;
 
 		foreach (int id in m_DataManager.Instance._Data_Charactor.Keys)
@@ -148,6 +149,8 @@ public class FightScene : GameTest
 		Tween<TweenScale>("HpCost_Label", npcHp.transform).gameObject.AddComponent<m_HealthCost>();
 		attackTween.gameObject.SetActive(false);
 		Make<UISprite>("Attack_Button/Mask_Sprite", attack);
+		Make<UISprite>("Attack_Button", attack);
+		Make<UISprite>("Lock_Button", attack);
 		Tween<TweenAlpha>("Lock_Button", attack);
 		Tween<TweenAlpha>("SpeedUp_Tween", attack);
 		Make<BoxCollider>("SpeedUp_Tween/SpeedUp_Button", attack);

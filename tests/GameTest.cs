@@ -195,13 +195,13 @@ public abstract class GameTest : IDisposable
 
 	protected static m_GradePopUp BuildGrade(Transform parent)
 	{
-		Transform grade = Make("Grade_Popup", parent).transform;
+		Transform grade = Make("Property_PopUp", parent).transform;
 		m_GradePopUp gradePopup = grade.gameObject.AddComponent<m_GradePopUp>();
 		foreach (string label in new[] { "attackOriginLabel", "healthOriginLabel", "attackTargetLabel", "healthTargetLabel", "costLabel" })
-			Set(gradePopup, label, Make<UILabel>("Board/" + label, grade));
-		gradePopup.upgradeBtn = Make("Board/Upgrade_Button", grade);
-		gradePopup.cancelBtn = Make("Board/Cancel_Button", grade);
-		Set(gradePopup, "tweenScale", Tween<TweenScale>("Board", grade));
+			Set(gradePopup, label, Make<UILabel>("Property_Back/" + label, grade));
+		gradePopup.upgradeBtn = Make("Property_Back/Yes_Button", grade);
+		gradePopup.cancelBtn = Make<BoxCollider>("Property_Back/No_Button", grade).gameObject;
+		Set(gradePopup, "tweenScale", Tween<TweenScale>("Property_Back", grade));
 		Set(gradePopup, "tweenAlpha", Tween<TweenAlpha>("Back", grade));
 		grade.gameObject.SetActive(false);
 		return gradePopup;
@@ -221,5 +221,23 @@ public abstract class GameTest : IDisposable
 		Make("BloodPoint", root.transform);
 		Make("LockPoint", root.transform);
 		return root;
+	}
+
+	/// <summary>The tutorial's object, as the menu and the first game scene hold it.</summary>
+	protected static m_GuideManager BuildGuide()
+	{
+		GameObject guide = new GameObject("Guide");
+		guide.SetActive(false);
+		Transform back = Tween<TweenAlpha>("Guide_Back", guide.transform).transform;
+		back.gameObject.AddComponent<BoxCollider>().enabled = false;
+		back.gameObject.AddComponent<UISprite>().alpha = 0f;
+		Make<UISprite>("Finger_Sprite", back).gameObject.AddComponent<m_FingerEffect>();
+		back.Find("Finger_Sprite").gameObject.SetActive(false);
+		Make("Arrow_Sprite", back).SetActive(false);
+		Tween<TweenScale>("GuideLabel_Back", guide.transform);
+		Make<UILabel>("GuideLabel_Back/Label", guide.transform);
+		m_GuideManager manager = guide.AddComponent<m_GuideManager>();
+		guide.SetActive(true);
+		return manager;
 	}
 }

@@ -167,14 +167,14 @@ public class SharkSelectTests : MenuScene
 		Data_PlayerInfo info = m_DataManager.Instance._Data_PlayerInfo[1002];
 
 		Click(ui, "Shark_UI/Upgrade_Button");
-		Click(ui, "Grade_Popup/Board/Upgrade_Button");
+		Click(ui, "Property_PopUp/Property_Back/Yes_Button");
 		Assert.Equal(100, m_PlayerPrefsManager.Gold);
 		Assert.Equal(0, m_PlayerPrefsManager.GetSharkLevel(1002));
 		Assert.True(Shown("Shop/Skipper"));
 		Click(ui, "Shop/Skipper/Close_Button");
 
 		m_PlayerPrefsManager.Gold = 100000;
-		Click(ui, "Grade_Popup/Board/Upgrade_Button");
+		Click(ui, "Property_PopUp/Property_Back/Yes_Button");
 		Assert.Equal(100000 - info.UpgradePrice[0], m_PlayerPrefsManager.Gold);
 		Assert.Equal(1, m_PlayerPrefsManager.GetSharkLevel(1002));
 		Frames(50);
@@ -183,7 +183,7 @@ public class SharkSelectTests : MenuScene
 
 		m_PlayerPrefsManager.SetSharkLevel(1002, 8);
 		Click(ui, "Shark_UI/Upgrade_Button");
-		Click(ui, "Grade_Popup/Board/Upgrade_Button");
+		Click(ui, "Property_PopUp/Property_Back/Yes_Button");
 		Assert.Equal(9, m_PlayerPrefsManager.GetSharkLevel(1002));
 		Assert.True(m_PlayerPrefsManager.GetWillShowUnlockPopup(1004));
 		Assert.False(Shown("Shark_UI/Upgrade_Button"));

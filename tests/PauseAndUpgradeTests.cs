@@ -49,13 +49,13 @@ public class PauseAndUpgradeTests : FightScene
 		BuildFight();
 		Frames(2);
 		Data_PlayerInfo info = m_DataManager.Instance._Data_PlayerInfo[1002];
-		Transform grade = hud.Find("Grade_Popup");
+		Transform grade = hud.Find("Property_PopUp");
 
 		Click(hud, "Normal_Parent/Health_Slider/Level_Button");
 		Assert.True(grade.gameObject.activeInHierarchy);
 		Assert.Equal(0f, Time.timeScale);
-		Assert.Equal(info.UpgradePrice[0].ToString(), grade.Find("Board/costLabel").GetComponent<UILabel>().text);
-		Click(grade, "Board/Upgrade_Button");
+		Assert.Equal(info.UpgradePrice[0].ToString(), grade.Find("Property_Back/costLabel").GetComponent<UILabel>().text);
+		Click(grade, "Property_Back/Yes_Button");
 		Assert.Equal(500 - info.UpgradePrice[0], m_PlayerPrefsManager.Gold);
 		Assert.Equal(1, m_PlayerPrefsManager.GetSharkLevel(1002));
 		Assert.Equal(1f, Time.timeScale);
