@@ -40,6 +40,8 @@ namespace UnityEngine {
 			/// <summary>Added to this machine's clock in the server time (a test's later day).</summary>
 			public TimeSpan ServerTimeOffset;
 			public bool NetworkAccess;
+			/// <summary>The phone model getModel answers.</summary>
+			public string Model;
 			/// <summary>Only a test makes a video ready; no ad shows by itself.</summary>
 			public bool VideoReady;
 			public bool AdsFree { get; private set; }
@@ -51,6 +53,7 @@ namespace UnityEngine {
 				Calls.Clear();
 				ServerTimeOffset = TimeSpan.Zero;
 				NetworkAccess = true;
+				Model = "Stand-in Phone";
 				VideoReady = false;
 				AdsFree = false;
 				NotificationOn = true;
@@ -77,7 +80,7 @@ namespace UnityEngine {
 				case "setAdsFree": AdsFree = (bool)args[0]; return null;
 				case "internalGetTimeLeft": return -1L;
 				case "CheckNetworkAccess": return NetworkAccess;
-				case "getModel": return "Stand-in Phone";
+				case "getModel": return Model;
 				case "getPhoneMemory": return 2048L;
 				case "getAPILevel": return 19;
 				case "setNotificationStatus": NotificationOn = (bool)args[0]; return null;
