@@ -28,7 +28,7 @@ public class FishTests : FightScene
 	}
 
 	[Fact]
-	public void A_stronger_fish_chases_the_shark_in_its_range_and_starts_a_fight_when_close()
+	public void A_stronger_fish_chases_in_its_range_gives_up_beyond_80_m_and_starts_a_fight_when_close()
 	{
 		BuildFight();
 		Frames(2);
@@ -37,26 +37,17 @@ public class FishTests : FightScene
 		Frames(3);
 		Assert.Equal(m_NpcState.Chasing, strong.CurState);
 		Assert.Same(strong, shark.Hunter);
-		for (int i = 0; i < 300 && strong.CurState == m_NpcState.Chasing; i++)
-			Frames(1);
-		Assert.Equal(m_NpcState.Attack, strong.CurState);
-		Assert.Equal(m_SharkState.Attack, m_SharkController.curState);
-	}
-
-	[Fact]
-	public void A_chasing_fish_that_loses_the_shark_beyond_80_m_gives_up()
-	{
-		BuildFight();
-		Frames(2);
-		m_NpcController strong = First<m_NpcController>("1005");
-		PutAhead(strong.transform, 9f);
-		Frames(3);
-		Assert.Equal(m_NpcState.Chasing, strong.CurState);
 
 		strong.transform.position += new Vector3(0, 0, 81f);
 		Frames(1);
 		Assert.Equal(m_NpcState.Moving, strong.CurState);
 		Assert.Null(shark.Hunter);
+
+		PutAhead(strong.transform, 9f);
+		for (int i = 0; i < 300 && strong.CurState != m_NpcState.Attack; i++)
+			Frames(1);
+		Assert.Equal(m_NpcState.Attack, strong.CurState);
+		Assert.Equal(m_SharkState.Attack, m_SharkController.curState);
 	}
 
 	[Fact]

@@ -21,6 +21,14 @@ public class MenuScene : GameTest
 		return ui.Find(path).gameObject.activeInHierarchy;
 	}
 
+	protected void EnterSharkSelect()
+	{
+		Click(ui, "Main_UI/Start_Button");
+		Frames(40);
+		Click(ui, "Select_UI/Level_1");
+		Frames(40);
+	}
+
 	protected void BuildMenu()
 	{
 		m_GameData.isFirstIn = true;

@@ -79,15 +79,12 @@ public class LevelSelectTests : MenuScene
 
 public class SharkSelectTests : MenuScene
 {
-	void EnterSharkSelect()
+	void BuildAndEnterSharkSelect()
 	{
 		m_PlayerPrefsManager.LastGreatSharkShowTime = System.DateTime.Now;
 		BuildMenu();
 		Frames(2);
-		Click(ui, "Main_UI/Start_Button");
-		Frames(40);
-		Click(ui, "Select_UI/Level_1");
-		Frames(40);
+		EnterSharkSelect();
 	}
 
 	string Label(string path)
@@ -99,7 +96,7 @@ public class SharkSelectTests : MenuScene
 	public void Paging_shows_each_shark_with_its_stats_and_lock_and_Start_loads_its_scene()
 	{
 		m_PlayerPrefsManager.SetSharkLevel(1002, 2);
-		EnterSharkSelect();
+		BuildAndEnterSharkSelect();
 		Data_PlayerInfo first = m_DataManager.Instance._Data_PlayerInfo[1002];
 		Data_PlayerInfo second = m_DataManager.Instance._Data_PlayerInfo[1004];
 		Assert.Equal(first.AttackValue[2].ToString(), Label("InfoParent/Attack_Sprite/Attack_Label"));
@@ -137,7 +134,7 @@ public class SharkSelectTests : MenuScene
 	public void Buying_a_shark_takes_its_gems_and_unlocks_it_and_too_few_gems_open_the_recharge_prompt()
 	{
 		m_PlayerPrefsManager.Gem = 30;
-		EnterSharkSelect();
+		BuildAndEnterSharkSelect();
 		int price = m_DataManager.Instance._Data_PlayerInfo[1004].UnLockPrite;
 		Click(ui, "Direction/Right_Button");
 		Frames(50);
@@ -163,7 +160,7 @@ public class SharkSelectTests : MenuScene
 	public void Upgrading_takes_the_gold_and_raises_the_level_and_level_9_marks_the_next_sharks_unlock()
 	{
 		m_PlayerPrefsManager.Gold = 100;
-		EnterSharkSelect();
+		BuildAndEnterSharkSelect();
 		Data_PlayerInfo info = m_DataManager.Instance._Data_PlayerInfo[1002];
 
 		Click(ui, "Shark_UI/Upgrade_Button");
@@ -234,14 +231,6 @@ public class SettingsTests : MenuScene
 
 public class SaleTests : MenuScene
 {
-	void EnterSharkSelect()
-	{
-		Click(ui, "Main_UI/Start_Button");
-		Frames(40);
-		Click(ui, "Select_UI/Level_1");
-		Frames(40);
-	}
-
 	void BackToMenu()
 	{
 		Click(ui, "Back_Button");
@@ -308,10 +297,7 @@ public class ShopTests : MenuScene
 		m_PlayerPrefsManager.LastGreatSharkShowTime = System.DateTime.Now;
 		BuildMenu();
 		Frames(2);
-		Click(ui, "Main_UI/Start_Button");
-		Frames(40);
-		Click(ui, "Select_UI/Level_1");
-		Frames(40);
+		EnterSharkSelect();
 
 		Click(ui, "Shark_UI/Gold_Parent/GetMoney_Button");
 		Assert.True(Shown("Shop/Shop_Panel/Shop_Tween/Gem_Parent"));

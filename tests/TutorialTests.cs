@@ -57,10 +57,7 @@ public class MenuTutorialTests : MenuScene
 		m_PlayerPrefsManager.Gold = 1000;
 		LoadMenuWithGuide();
 		Assert.False(FingerShown);
-		Click(ui, "Main_UI/Start_Button");
-		Frames(40);
-		Click(ui, "Select_UI/Level_1");
-		Frames(40);
+		EnterSharkSelect();
 
 		Assert.True(FingerShown);
 		Assert.Equal(GameState.Guide, m_GameManager.gameState);

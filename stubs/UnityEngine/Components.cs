@@ -52,7 +52,7 @@ namespace UnityEngine {
 		public int height;
 	}
 
-	public enum TextureFormat { RGB24 = 3, ARGB32 = 5 }
+	public enum TextureFormat { RGB24 = 3 }
 
 	public class Texture2D : Texture {
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
@@ -141,11 +141,9 @@ namespace UnityEngine {
 
 	public class Collider : Component {
 		public bool enabled = true;
-		public bool isTrigger;
 	}
 
 	public class BoxCollider : Collider {
-		public Vector3 size = Vector3.one;
 	}
 
 	public class Rigidbody : Component {
@@ -157,7 +155,6 @@ namespace UnityEngine {
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop;
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = true; }
@@ -219,7 +216,6 @@ namespace UnityEngine {
 			current.time = 0f;
 			return true;
 		}
-		public void CrossFade(string name) { CrossFade(name, 0.3f, PlayMode.StopSameLayer); }
 		public void CrossFade(string name, float fadeLength) { CrossFade(name, fadeLength, PlayMode.StopSameLayer); }
 		public void CrossFade(string name, float fadeLength, PlayMode mode) {
 			AnimationState s = this[name];

@@ -211,7 +211,6 @@ namespace UnityEngine {
 		public void StopAllCoroutines() {
 			foreach (Coroutine c in coroutines.ToArray()) c.Stop();
 		}
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class YieldInstruction { }
@@ -263,7 +262,7 @@ namespace UnityEngine {
 			set { localRot = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right {
 			get { return rotation * Vector3.right; }
@@ -329,6 +328,5 @@ namespace UnityEngine {
 			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 		}
 		public void LookAt(Vector3 worldPosition) { rotation = Quaternion.LookRotation(worldPosition - position); }
-		public void LookAt(Transform target) { LookAt(target.position); }
 	}
 }

@@ -16,14 +16,12 @@ namespace UnityEngine {
 		public static float unscaledDeltaTime { get; private set; }
 		public static float time { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static int frameCount { get; private set; }
 
 		internal static void BeginFrame(float dt) {
 			unscaledDeltaTime = dt;
 			realtimeSinceStartup += dt;
 			scaledDelta = dt * timeScale;
 			time += scaledDelta;
-			frameCount++;
 		}
 
 		internal static void Reset() {
@@ -34,7 +32,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum KeyCode { None = 0, Escape = 27, Space = 32, Return = 13 }
+	public enum KeyCode { None = 0, Escape = 27 }
 
 	public static class Input {
 		internal static readonly HashSet<KeyCode> pending = new HashSet<KeyCode>();
@@ -42,13 +40,11 @@ namespace UnityEngine {
 		internal static readonly bool[] held = new bool[3];
 		static readonly bool[] wasHeld = new bool[3];
 		static readonly bool[] pressed = new bool[3];
-		static readonly bool[] released = new bool[3];
 
 		public static Vector3 mousePosition { get; internal set; }
 
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return pressed[button]; }
-		public static bool GetMouseButtonUp(int button) { return released[button]; }
 		public static bool GetMouseButton(int button) { return held[button]; }
 
 		internal static void BeginFrame() {
@@ -57,7 +53,6 @@ namespace UnityEngine {
 			pending.Clear();
 			for (int i = 0; i < held.Length; i++) {
 				pressed[i] = held[i] && !wasHeld[i];
-				released[i] = !held[i] && wasHeld[i];
 				wasHeld[i] = held[i];
 			}
 		}
@@ -68,7 +63,6 @@ namespace UnityEngine {
 			Array.Clear(held, 0, 3);
 			Array.Clear(wasHeld, 0, 3);
 			Array.Clear(pressed, 0, 3);
-			Array.Clear(released, 0, 3);
 			mousePosition = Vector3.zero;
 		}
 	}
@@ -143,14 +137,11 @@ namespace UnityEngine {
 			Save();
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return int.TryParse(Get(key), out int v) ? v : defaultValue; }
 		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key) ?? defaultValue; }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static bool HasKey(string key) { return Get(key) != null; }
-		public static void Save(bool flush = true) { Save(); }
 	}
 
 	public static class Resources {
@@ -186,7 +177,6 @@ namespace UnityEngine {
 		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { Console.WriteLine(message); }
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
-		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 	}
 
 	/// <summary>No colliders are simulated: a ray hits nothing.</summary>
