@@ -12,9 +12,11 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+	readonly string saveFolder = Path.Combine(Path.GetTempPath(), "shark-tests", Guid.NewGuid().ToString("N"));
+
 	protected GameTest()
 	{
-		UnityHost.Reset(Path.Combine(Path.GetTempPath(), "shark-tests", Guid.NewGuid().ToString("N")));
+		UnityHost.Reset(saveFolder);
 		UIRoot.list.Clear();
 		Time.timeScale = 1f;
 		m_GameManager.gameState = GameState.Start;
@@ -23,6 +25,8 @@ public abstract class GameTest : IDisposable
 	public void Dispose()
 	{
 		UnityHost.Reset();
+		if (Directory.Exists(saveFolder))
+			Directory.Delete(saveFolder, true);
 	}
 
 	protected static GameObject Make(string path, Transform parent = null)

@@ -70,7 +70,7 @@ public class HuntTests : FightScene
 
 		Click(Button("Lock_Button"));
 		Assert.Equal(m_SharkState.AttackIdel, m_SharkController.curState);
-		Assert.Equal(AnimationName.PLAYER_ATTACKING, shark.transform.Find("1002").GetComponent<Animation>().playingClip);
+		Assert.True(shark.transform.Find("1002").GetComponent<Animation>().IsPlaying(AnimationName.PLAYER_ATTACKING));
 		Frames(30);
 		Assert.Equal(m_SharkState.MovingIdel, m_SharkController.curState);
 		Assert.Equal(0, m_PlayerPrefsManager.Gold);
@@ -96,7 +96,7 @@ public class HuntTests : FightScene
 		sharkModel.SendMessage("AttackSharkEffect");
 		Assert.Equal(70, npc.NpcInfo.CurHp);
 		Assert.Equal("70/90", enemyHp.text);
-		Assert.Equal(AnimationName.PLAYER_ATTACKING, sharkModel.GetComponent<Animation>().playingClip);
+		Assert.True(sharkModel.GetComponent<Animation>().IsPlaying(AnimationName.PLAYER_ATTACKING));
 		sharkModel.SendMessage("AttackSharkEffect");
 		Assert.Equal(70, npc.NpcInfo.CurHp);
 		Frames(45);

@@ -25,7 +25,7 @@ public class SwimTests : FightScene
 		Assert.Equal(m_SharkState.MovingNormal, m_SharkController.curState);
 		Assert.True(manager.playerController.IsMovingNow);
 		Assert.True(manager.playerController.IsBorderSpeedChange);
-		Assert.Equal(AnimationName.MOVE_NORMAL, Anim(shark).playingClip);
+		Assert.True(Anim(shark).IsPlaying(AnimationName.MOVE_NORMAL));
 		Assert.True(Vector3.Distance(start, shark.transform.position) > 1f);
 		Assert.NotEqual(yaw, shark.transform.eulerAngles.y);
 
@@ -33,7 +33,7 @@ public class SwimTests : FightScene
 		Frames(1);
 		Assert.Equal(m_SharkState.MovingIdel, m_SharkController.curState);
 		Assert.False(manager.playerController.IsMovingNow);
-		Assert.Equal(AnimationName.STAND_BY, Anim(shark).playingClip);
+		Assert.True(Anim(shark).IsPlaying(AnimationName.STAND_BY));
 	}
 
 	[Fact]

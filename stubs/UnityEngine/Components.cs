@@ -118,7 +118,7 @@ namespace UnityEngine {
 	}
 
 	public class Renderer : Component {
-		Material mat;
+		[NonSerialized] Material mat;
 		public bool enabled = true;
 		public Material sharedMaterial;
 
@@ -169,45 +169,40 @@ namespace UnityEngine {
 	}
 
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2 }
 
 	public class AnimationState {
 		public string name;
 		public float speed = 1f;
 		public float time;
 		public float weight;
-		public float length = 1f;
+		/// <summary>No clips are shipped: every clip lasts one second.</summary>
+		public float length { get { return 1f; } }
 		public bool enabled;
-		public WrapMode wrapMode;
 
 		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 	}
 
 	/// <summary>
-	/// Legacy animation as a state holder: every clip name has a state (no clips are shipped), the
-	/// one played or cross-faded to is the playing one, and its time runs on until a clip that does
-	/// not loop ends. Animation events are not raised: they arrive by SendMessage, as the engine sends them.
+	/// Legacy animation as a state holder: every clip name has a state (no clips are shipped), and
+	/// the one played or cross-faded to is the playing one until another is. Animation events are
+	/// not raised here: they arrive by SendMessage, as the engine sends them.
 	/// </summary>
 	public class Animation : Behaviour {
 		readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
-		AnimationState current;
-		public WrapMode wrapMode;
+		[NonSerialized] AnimationState current;
 
 		public AnimationState this[string name] {
 			get {
 				if (!states.TryGetValue(name, out AnimationState s)) {
-					s = new AnimationState { name = name, wrapMode = wrapMode };
+					s = new AnimationState { name = name };
 					states[name] = s;
 				}
 				return s;
 			}
 		}
 
-		public bool isPlaying { get { return current != null; } }
 		public bool IsPlaying(string name) { return current != null && current.name == name; }
-		public string playingClip { get { return current?.name; } }
 
-		public bool Play(string name) { return Play(name, PlayMode.StopSameLayer); }
 		public bool Play(string name, PlayMode mode) {
 			foreach (AnimationState s in states.Values) { s.enabled = false; s.weight = 0; }
 			current = this[name];
@@ -221,21 +216,6 @@ namespace UnityEngine {
 			AnimationState s = this[name];
 			if (current == s) return;
 			Play(name, mode);
-		}
-		public void Stop() {
-			if (current != null) current.enabled = false;
-			current = null;
-		}
-
-		internal static void AdvanceAll(float dt) {
-			foreach (GameObject g in Engine.Live())
-				if (g.activeInHierarchy)
-					foreach (Component c in g.components)
-						if (c is Animation a && a.enabled && a.current != null) {
-							AnimationState s = a.current;
-							s.time += dt * s.speed;
-							if (s.wrapMode != WrapMode.Loop && s.time >= s.length) a.Stop();
-						}
 		}
 	}
 

@@ -105,13 +105,13 @@ namespace UnityEngine {
 			return g.transform;
 		}
 
-		/// <summary>Copies what Unity serializes: public and [SerializeField] fields of a script, all state of a built-in component.</summary>
+		/// <summary>Copies what Unity serializes: public and [SerializeField] fields of a script, the settings of a built-in component.</summary>
 		static void CopyFields(Object from, Component to, Dictionary<Object, Object> map) {
 			for (Type t = from.GetType(); t != typeof(Component); t = t.BaseType) {
 				bool script = !t.Assembly.Equals(typeof(Engine).Assembly);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (script && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-					if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType) || f.IsInitOnly && script) continue;
+					if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					if (t == typeof(Behaviour) || t == typeof(MonoBehaviour)) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
@@ -224,7 +224,6 @@ namespace UnityEngine {
 			Send("Update", m => m.started);
 			RunCoroutines(false);
 			Send("LateUpdate", m => m.started);
-			Animation.AdvanceAll(Time.deltaTime);
 			CheckVisibility();
 			RunCoroutines(true);
 			foreach (Object o in destroyQueue.ToArray()) DestroyNow(o);
