@@ -111,7 +111,7 @@ namespace UnityEngine {
 				bool script = !t.Assembly.Equals(typeof(Engine).Assembly);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (script && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-					if (f.IsNotSerialized || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
+					if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
 					if (t == typeof(Behaviour) || t == typeof(MonoBehaviour)) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
@@ -298,9 +298,6 @@ namespace UnityEngine {
 
 		/// <summary>Runs one frame of the given length in seconds (before Time.timeScale).</summary>
 		public static void Step(float deltaTime = 0.02f) { Engine.Step(deltaTime); }
-		public static void Run(float seconds, float deltaTime = 0.02f) {
-			for (float t = 0; t < seconds - 1e-4f; t += deltaTime) Engine.Step(deltaTime);
-		}
 
 		/// <summary>Destroys every object and resets time, input, screen, memory, resources, scenes and the activity.</summary>
 		public static void Reset(string persistentDataPath = null) {
@@ -312,7 +309,6 @@ namespace UnityEngine {
 			SystemInfo.systemMemorySize = 1024;
 			SystemInfo.graphicsMemorySize = 256;
 			Application.loadedLevelName = "";
-			Application.quitRequested = false;
 			Random.seed = 1;
 			if (persistentDataPath != null) Application.persistentDataPath = persistentDataPath;
 			PlayerPrefs.Load();
@@ -332,8 +328,6 @@ namespace UnityEngine {
 
 		/// <summary>Sets what Application.LoadLevel builds for a scene name.</summary>
 		public static void SetSceneBuilder(string sceneName, Action build) { Engine.sceneBuilders[sceneName] = build; }
-
-		public static bool QuitRequested { get { return Application.quitRequested; } }
 
 		/// <summary>The key reads as pressed (GetKeyDown) during the next frame.</summary>
 		public static void PressKey(KeyCode key) { Input.pending.Add(key); }

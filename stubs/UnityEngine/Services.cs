@@ -68,8 +68,6 @@ namespace UnityEngine {
 	}
 
 	public static class Application {
-		internal static bool quitRequested;
-
 		public static string loadedLevelName { get; internal set; } = "";
 		public static string persistentDataPath { get; internal set; } = Path.Combine(
 			Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create),
@@ -85,7 +83,6 @@ namespace UnityEngine {
 		}
 
 		public static void Quit() {
-			quitRequested = true;
 			foreach (GameObject g in Engine.Live())
 				foreach (Component c in g.components.ToArray())
 					if (c is MonoBehaviour m && m.awoken) Engine.Invoke(m, "OnApplicationQuit", null);
