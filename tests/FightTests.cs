@@ -34,4 +34,21 @@ public class FightTests : FightScene
 		Frames(1);
 		Assert.Equal(start.x + 5, camObj.transform.position.x, 1);
 	}
+
+	[Fact]
+	public void The_combo_multiplier_grows_while_eats_come_under_5_s_apart_and_resets_after()
+	{
+		BuildFight();
+		Frames(2);
+		var ratios = new System.Collections.Generic.List<int>();
+		for (int i = 0; i < 9; i++)
+		{
+			ratios.Add(manager.CotinueEatGoldRatio);
+			manager.CheckEatFishContinue();
+			Frames(200);
+		}
+		Assert.Equal(new[] { 1, 1, 2, 2, 4, 4, 6, 6, 8 }, ratios);
+		Frames(60);
+		Assert.Equal(1, manager.CotinueEatGoldRatio);
+	}
 }

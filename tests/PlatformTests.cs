@@ -39,6 +39,21 @@ public class PlatformTests : GameTest
 	}
 
 	[Fact]
+	public void The_daily_reward_cycles_through_seven_days_and_a_gap_still_gives_the_next_day()
+	{
+		StartPlatform();
+		for (int day = 0; day < 8; day++)
+		{
+			Activity.ServerTimeOffset = TimeSpan.FromDays(day);
+			Assert.Equal(day % 7, Platform.GetBonusCount());
+			Platform.SetBonusCount();
+			Assert.Equal(-1, Platform.GetBonusCount());
+		}
+		Activity.ServerTimeOffset = TimeSpan.FromDays(12);
+		Assert.Equal(1, Platform.GetBonusCount());
+	}
+
+	[Fact]
 	public void A_purchase_grants_nothing_until_the_store_reports_it()
 	{
 		GameObject platform = StartPlatform();
