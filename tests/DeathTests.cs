@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -10,8 +9,7 @@ public class DeathTests : FightScene
 	/// <summary>A stronger fish catches the shark and bites it down to 0 HP.</summary>
 	void BittenToDeath()
 	{
-		m_NpcController strong = Resources.FindObjectsOfTypeAll(typeof(m_NpcController)).Cast<m_NpcController>()
-			.First(f => f.name == "1005" && f.gameObject.activeInHierarchy);
+		m_NpcController strong = First<m_NpcController>("1005");
 		strong.transform.position = shark.transform.position + shark.transform.forward * 3f;
 		for (int i = 0; i < 300 && strong.CurState != m_NpcState.Attack; i++)
 			Frames(1);

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -12,6 +13,12 @@ public class FightScene : GameTest
 	protected m_FightSceneManager manager;
 	protected m_SharkController shark;
 	protected GameObject camObj;
+
+	/// <summary>The first active object of the scene with this component and name.</summary>
+	protected static T First<T>(string name) where T : Component
+	{
+		return Resources.FindObjectsOfTypeAll(typeof(T)).Cast<T>().First(f => f.name == name && f.gameObject.activeInHierarchy);
+	}
 
 	static void Register(string path, GameObject prefab)
 	{

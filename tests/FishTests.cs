@@ -1,15 +1,9 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
 /// <summary>How the fish of m_NpcController, m_SmallFishAI and m_FishGroups behave around the shark.</summary>
 public class FishTests : FightScene
 {
-	static T First<T>(string name) where T : Component
-	{
-		return Resources.FindObjectsOfTypeAll(typeof(T)).Cast<T>().First(f => f.name == name && f.gameObject.activeInHierarchy);
-	}
-
 	void PutAhead(Transform fish, float distance)
 	{
 		fish.position = shark.transform.position + shark.transform.forward * distance;

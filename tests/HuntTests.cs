@@ -1,4 +1,3 @@
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -8,11 +7,6 @@ public class HuntTests : FightScene
 	GameObject Button(string path)
 	{
 		return hud.Find("Attack_Parent/" + path).gameObject;
-	}
-
-	static T First<T>(string name) where T : Component
-	{
-		return Resources.FindObjectsOfTypeAll(typeof(T)).Cast<T>().First(f => f.name == name && f.gameObject.activeInHierarchy);
 	}
 
 	/// <summary>Puts the fish ahead of the shark and waits until the shark locks it.</summary>

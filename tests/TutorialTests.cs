@@ -107,10 +107,7 @@ public class GameTutorialTests : FightScene
 	{
 		LoadGameWithGuide();
 		Assert.False(hud.Find("Attack_Parent/Lock_Button").gameObject.activeInHierarchy);
-		m_NpcController npc = null;
-		foreach (m_NpcController fish in Resources.FindObjectsOfTypeAll(typeof(m_NpcController)))
-			if (fish.name == "1005" && fish.gameObject.activeInHierarchy)
-				npc = fish;
+		m_NpcController npc = First<m_NpcController>("1005");
 		npc.transform.position = shark.transform.position + shark.transform.forward * 6f;
 		for (int i = 0; i < 20 && Time.timeScale > 0; i++)
 			Frames(1);
