@@ -171,16 +171,14 @@ namespace UnityEngine {
 				co.Stop();
 				return;
 			}
-			if (co.routine.Current is WaitForSeconds w) waits[co] = Time.time + w.seconds;
+			if (co.routine.Current is WaitForSeconds w) co.resumeAt = Time.time + w.seconds;
 		}
-
-		static readonly Dictionary<Coroutine, float> waits = new Dictionary<Coroutine, float>();
 
 		static bool Ready(Coroutine co, bool endOfFrame) {
 			object cur = co.routine.Current;
 			if (cur is WaitForEndOfFrame) return endOfFrame;
 			if (endOfFrame) return false;
-			if (cur is WaitForSeconds) return Time.time >= waits[co];
+			if (cur is WaitForSeconds) return Time.time >= co.resumeAt;
 			if (cur is AsyncOperation op) return op.isDone;
 			if (cur is Coroutine other) return other.done;
 			return true;
@@ -279,7 +277,6 @@ namespace UnityEngine {
 			objects.Clear();
 			destroyQueue.Clear();
 			visible.Clear();
-			waits.Clear();
 			resources.Clear();
 			sceneBuilders.Clear();
 			pendingLevel = null;

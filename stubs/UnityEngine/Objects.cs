@@ -221,6 +221,7 @@ namespace UnityEngine {
 		internal string methodName;
 		internal bool done;
 		internal int step;
+		internal float resumeAt;
 
 		internal void Stop() {
 			done = true;
