@@ -279,7 +279,7 @@ public class m_MainUI : MonoBehaviour
             tempModel = ((GameObject)Instantiate(m_ResourcesManager.LoadCharactorModel(tempSharkId)))
                 .transform;
 
-            tempModel.name = tempSharkId.ToString();
+            tempModel.name = "modelTrans";
             tempModel.parent = modelParent;
             tempModel.localPosition = Vector3.zero;
             tempModel.localEulerAngles = Vector3.zero;

@@ -40,6 +40,23 @@ public class MenuTests : MenuScene
 		Click(ui, "Quit_PopUp/Down/No_Button");
 		Assert.False(Shown("Quit_PopUp"));
 	}
+
+	[Fact]
+	public void Returning_to_the_menu_finds_its_shark_model_again_instead_of_making_another()
+	{
+		m_PlayerPrefsManager.LastGreatSharkShowTime = System.DateTime.Now;
+		BuildMenu();
+		Frames(2);
+		for (int i = 0; i < 2; i++)
+		{
+			Click(ui, "Main_UI/Start_Button");
+			Frames(40);
+			Click(ui, "Back_Button");
+			Frames(40);
+		}
+		Assert.True(Shown("Main_UI"));
+		Assert.Equal(1, Layer("Main_UI/Model_Parent").childCount);
+	}
 }
 
 public class LevelSelectTests : MenuScene
