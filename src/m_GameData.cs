@@ -73,6 +73,7 @@ public class m_GameData : MonoBehaviour
         survivalBonus = 0;
         missionBonus = 0;
         levelCoins = 0;
+        survivalFator = 0;
         coinsBeginStart = m_PlayerPrefsManager.Gold;
         maxCoinsBeginStart = m_PlayerPrefsManager.MaxCoins;
 

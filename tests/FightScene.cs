@@ -39,7 +39,6 @@ public class FightScene : GameTest
 		m_GameData.CurSharkID = sharkId;
 		m_GameData.CurSharkLevel = m_PlayerPrefsManager.GetSharkLevel(sharkId);
 		m_GameData.Level = sceneLevel;
-		m_GameData.survivalFator = 0;
 		m_SharkController.curState = m_SharkState.MovingIdel;
 		m_SharkController.targetTrans = null;
 		m_SharkController.LockGuideHandler = null;

@@ -51,4 +51,17 @@ public class FightTests : FightScene
 		Frames(60);
 		Assert.Equal(1, manager.CotinueEatGoldRatio);
 	}
+
+	[Fact]
+	public void A_new_match_starts_with_no_survival_factor()
+	{
+		UnityHost.SetSceneBuilder("GameScene_1", () => BuildFight());
+		Application.LoadLevel("GameScene_1");
+		Frames(1100);
+		Assert.True(m_GameData.survivalFator > 0);
+
+		Application.LoadLevel("GameScene_1");
+		Frames(2);
+		Assert.Equal(0f, m_GameData.survivalFator);
+	}
 }
