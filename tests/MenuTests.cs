@@ -57,6 +57,31 @@ public class MenuTests : MenuScene
 		Assert.True(Shown("Main_UI"));
 		Assert.Equal(1, Layer("Main_UI/Model_Parent").childCount);
 	}
+
+	[Fact]
+	public void With_a_full_screen_ad_ready_the_quit_popup_waits_for_the_ad_to_close_and_No_hides_it()
+	{
+		m_PlayerPrefsManager.LastGreatSharkShowTime = System.DateTime.Now;
+		BuildMenu();
+		TweenPosition upper = Layer("Quit_PopUp/Upper").GetComponent<TweenPosition>();
+		upper.from = new Vector3(0, 400, 0);
+		Frames(100);
+		UnityHost.Activity.FullScreenReady = true;
+		Escape();
+		Frames(30);
+		Assert.True(Shown("Quit_PopUp"));
+		Assert.True(UnityHost.Activity.FullScreenShowing);
+		Assert.Equal(upper.from, upper.transform.localPosition);
+
+		GameObject.Find("Platform").SendMessage("HideFullScreenSmallFromAndroid");
+		Frames(100);
+		Assert.Equal(upper.to, upper.transform.localPosition);
+		Assert.Null(Platform.onFullSCreenExitClosed);
+
+		Click(ui, "Quit_PopUp/Down/No_Button");
+		Assert.False(Shown("Quit_PopUp"));
+		Assert.False(UnityHost.Activity.FullScreenShowing);
+	}
 }
 
 public class LevelSelectTests : MenuScene

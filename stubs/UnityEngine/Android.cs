@@ -1,7 +1,9 @@
 // Stand-in for the game's Android side: AndroidJavaObject and AndroidJavaClass as Platform calls
 // them, and UnityHost.AndroidActivity, a plain stand-in for the game's Android activity (billing,
 // ads, notifications, analytics, toasts, server time). No device runs here: billing answers
-// unpaid, no ad is ready, and every call is recorded and printed. See README.md.
+// unpaid, no ad is ready (a test may make a video or the full-screen ad ready; a shown full-screen
+// ad counts as showing until it is hidden), the time left is -1 unless a test sets it, and every
+// call is recorded and printed. See README.md.
 using System;
 using System.Collections.Generic;
 
@@ -44,6 +46,11 @@ namespace UnityEngine {
 			public string Model;
 			/// <summary>Only a test makes a video ready; no ad shows by itself.</summary>
 			public bool VideoReady;
+			/// <summary>Only a test makes the full-screen ad ready; shown, it shows until hidden.</summary>
+			public bool FullScreenReady;
+			public bool FullScreenShowing { get; private set; }
+			/// <summary>What internalGetTimeLeft answers; the boot waits while it is not below zero.</summary>
+			public long TimeLeft;
 			public bool AdsFree { get; private set; }
 			public bool NotificationOn { get; private set; }
 
@@ -55,6 +62,9 @@ namespace UnityEngine {
 				NetworkAccess = true;
 				Model = "Stand-in Phone";
 				VideoReady = false;
+				FullScreenReady = false;
+				FullScreenShowing = false;
+				TimeLeft = -1;
 				AdsFree = false;
 				NotificationOn = true;
 			}
@@ -74,11 +84,14 @@ namespace UnityEngine {
 				case "internalGetServerTime":
 					return (DateTimeOffset.UtcNow + ServerTimeOffset).ToUnixTimeSeconds();
 				case "IsUnityAdsReady": return VideoReady;
-				case "internalIsFulScreenSmallReady":
-				case "internalIsFullScreenSmallShowing": return false;
+				case "internalIsFulScreenSmallReady": return FullScreenReady;
+				case "internalIsFullScreenSmallShowing": return FullScreenShowing;
+				case "internalShowFullScreenSmall":
+				case "internalShowFullScreenExitSmall": FullScreenShowing |= FullScreenReady; return null;
+				case "internalHideFullScreenSmall": FullScreenShowing = false; return null;
 				case "internalIsAdsFree": return AdsFree;
 				case "setAdsFree": AdsFree = (bool)args[0]; return null;
-				case "internalGetTimeLeft": return -1L;
+				case "internalGetTimeLeft": return TimeLeft;
 				case "CheckNetworkAccess": return NetworkAccess;
 				case "getModel": return Model;
 				case "getPhoneMemory": return 2048L;
