@@ -47,8 +47,8 @@ abstract public class BasePool<T> where T : UnityEngine.Component,  ICanPlaceInP
 
      public void RemoveGameObject(T target)
      {
-         // The item is not removed from poolUsed, and the same item returned twice would sit twice
-         // in the free list.
+         // The same item returned twice would sit twice in the free list.
+         poolUsed.Remove(target);
          poolCanUseNow.Add(target);
      }
 }

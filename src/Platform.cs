@@ -591,6 +591,7 @@ public class Platform : MonoBehaviour
         tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
         tex.Apply();
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
         string imagePath = Application.persistentDataPath + "/" + System.DateTime.Now.ToFileTime().ToString() + ".png";
         System.IO.File.WriteAllBytes(imagePath, screenshot);
 
@@ -741,6 +742,8 @@ public class Platform : MonoBehaviour
 		{
 			lastTime = GetServerTime();
 		}
+		// The bonus comes back at the next day boundary, so the countdown runs from the claim day's start.
+		lastTime -= lastTime % XDAY;
 		float days = (curRemainTime - lastTime) / (float)(XDAY);
 		if (bonusCount == -1)
 		{

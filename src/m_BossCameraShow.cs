@@ -42,6 +42,7 @@ public class m_BossCameraShow : MonoBehaviour
     IEnumerator IEBossCameraSet()
     {
         camTrans.gameObject.active = true;
+        timer = 0;
 
         while (timer < CameraTime)
         {

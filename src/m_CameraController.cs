@@ -238,12 +238,21 @@ public class m_CameraController : m_MonoSingleton<m_CameraController>
             return;
         }
 
-        // Climbs at 24 per second until it equals the shark's speed.
+        // Climbs or falls at 24 per second until it equals the shark's speed.
         if (curMove < shark.curSpeed)
         {
             curMove += Time.deltaTime * moveAccelerate;
 
             if (curMove >= shark.curSpeed)
+            {
+                curMove = shark.curSpeed;
+            }
+        }
+        else
+        {
+            curMove -= Time.deltaTime * moveAccelerate;
+
+            if (curMove <= shark.curSpeed)
             {
                 curMove = shark.curSpeed;
             }
@@ -393,7 +402,7 @@ public class m_CameraController : m_MonoSingleton<m_CameraController>
         distance[SCENE_FAR_LAYER] = FAR_CULL_DIS;
         distance[SCENE_NORMAL_LAYER] = NORMAL_CULL_DIS;
         distance[SCENE_CLOSE_LAYER] = CLOSE_LAYER_CULL_DIS;
-        distance[SCENE_NPC_LAYER] = CLOSE_LAYER_CULL_DIS;
+        distance[SCENE_NPC_LAYER] = NPC_LAYER_CULL_DIS;
         targetCamera.layerCullDistances = distance;
     }
 }

@@ -193,6 +193,8 @@ public class m_FightUI : MonoBehaviour
         {
             xOffset = 0.5f;
         }
+        // Viewport x becomes UI x around the centre, as y does below.
+        xOffset = (xOffset - 0.5f) * m_GameManager.UI_WIDTH;
         if (curTargetViewPos.y > 0.7f || curTargetViewPos.y < 0.4f)
         {
             // When the target is outside the 0.4..0.7 vertical band, the bar is fixed at 15% of

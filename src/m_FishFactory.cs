@@ -134,7 +134,7 @@ public class m_FishFactory : MonoBehaviour
     private void RefreshUpdate()
     {
         //刷新怪物逻辑
-        if (curRandomNpcList.Count <= randomRereshCount)
+        if (curRandomNpcList.Count < randomRereshCount)
         {
             //刷新怪物,-1代表不是刷新任务怪物
             RefreshOneFish(GetGenerateID(), -1);

@@ -265,7 +265,8 @@ public class m_GuideManager : MonoBehaviour
 
     void AttackButtonMethod(GameObject button)
     {
-        if (m_PlayerPrefsManager.Guide_Attack)
+        // Only a press on the button the shown guide highlights ends the guide.
+        if (m_PlayerPrefsManager.Guide_Attack && highLightUI == button.transform)
         {
             UIHightLightOff(false);
             FingerHide();

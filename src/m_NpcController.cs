@@ -94,8 +94,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		if (isRushEscape) {
 			rushTimer += Time.deltaTime;
 			// A rush lasts until 0.6 s have accumulated, and the 1.5x speed boost applies only
-			// during that window. rushTimer is never reset here, so later rushes end on their next
-			// frame.
+			// during that window. rushTimer restarts from 0 when a flee starts.
 			if (rushTimer > 0.6f) {
 				isRushEscape = false;
 			}
@@ -113,6 +112,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 			tgtSpeed = NPC_MOVESPEED;
 		}
 		speed = Mathf.Lerp (speed, tgtSpeed, 2.0f * Time.deltaTime);
+		RushTimer ();
 		if (isRushEscape) {
 			finalSpeed = speed * 1.5f;
 		} else {
@@ -144,6 +144,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 					if (!escapeFlag) {
 						escapeFlag = true;
 						isRushEscape = true;
+						rushTimer = 0;
 					}
 					Vector3 flee3D = transform.position - m_SharkController.PlayerTrans.position;
 					flee3D.y = 0.0f;
@@ -195,6 +196,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 				tgtSpeed = NPC_MOVESPEED;
 			}
 			speed = Mathf.Lerp (speed, tgtSpeed, 2.0f * Time.deltaTime);
+			RushTimer ();
 			if (isRushEscape) {
 				finalSpeed = speed * 1.5f;
 			} else {

@@ -396,7 +396,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 	}
 
 	public void HideModel() {
-		gameObject.SetActiveRecursively(true);
+		gameObject.SetActiveRecursively(false);
 	}
 
 	public void ChangeHpInFight(int deltaHp) {

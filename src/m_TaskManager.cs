@@ -92,7 +92,7 @@ public class m_TaskManager : m_MonoSingleton<m_TaskManager> {
 		int[] curTask = tasksInfos[curTaskIndex];
 		sharkIcon.spriteName = "Task_" + curTask[0].ToString();
 		sharkIcon.MakePixelPerfect();
-		progressLabel.text = string.Format("0/{0}", curTask[1]);
+		progressLabel.text = string.Format("{0}/{1}", curCount, curTask[1]);
 	}
 	
 	private void ChangeTaskToNext() {

@@ -11,7 +11,7 @@ public class FishTests : FightScene
 	}
 
 	[Fact]
-	public void A_weaker_fish_flees_from_the_shark()
+	public void A_weaker_fish_flees_from_the_shark_with_a_short_rush()
 	{
 		BuildFight();
 		Frames(2);
@@ -19,6 +19,11 @@ public class FishTests : FightScene
 		PutAhead(weak.transform, 10f);
 		Frames(100);
 		Assert.True(Vector3.Distance(weak.transform.position, shark.transform.position) > 12f);
+
+		Vector3 before = weak.transform.position;
+		Frames(1);
+		float speed = m_DataManager.Instance._Data_Charactor[1001].MoveSpeed * 0.2f;
+		Assert.True(Vector3.Distance(before, weak.transform.position) < 1.1f * speed * 0.02f);
 	}
 
 	[Fact]

@@ -110,7 +110,7 @@ public class HuntTests : FightScene
 	}
 
 	[Fact]
-	public void A_boss_killed_pays_its_gold_shows_the_reward_and_the_next_comes_40_s_later()
+	public void A_boss_killed_pays_its_gold_shows_the_reward_and_the_next_comes_40_s_later_with_its_own_intro()
 	{
 		BuildFight();
 		GameObject bossCamera = new GameObject("BossCamera");
@@ -145,5 +145,11 @@ public class HuntTests : FightScene
 		Frames(150);
 		Assert.True(GameObject.Find("Boss_4003").activeInHierarchy);
 		Assert.Null(GameObject.Find("Boss_1003"));
+
+		Transform camera = bossCamera.transform.Find("Camera");
+		bossCamera.SendMessage("OnTriggerEnter", shark.collider);
+		for (int i = 0; i < 100 && !camera.gameObject.activeInHierarchy; i++)
+			Frames(1);
+		Assert.Equal(0f, camera.localPosition.z);
 	}
 }

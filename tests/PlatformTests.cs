@@ -17,15 +17,17 @@ public class PlatformTests : GameTest
 	}
 
 	[Fact]
-	public void The_daily_reward_gives_day_1_once_a_day_and_day_2_the_next_day()
+	public void The_daily_reward_gives_day_1_once_a_day_counts_down_to_midnight_and_day_2_the_next_day()
 	{
 		StartPlatform();
 		m_DailyLoginPopUp popup = BuildDailyLogin(null);
 		Transform board = popup.transform.Find("Board_Sprite");
+		Activity.ServerTimeOffset = TimeSpan.FromHours(23) - DateTimeOffset.UtcNow.TimeOfDay;
 
 		popup.PopupShow(null);
 		Click(board, "Ok_Button");
 		Assert.Equal(500, m_PlayerPrefsManager.Gold);
+		Assert.Matches("^(01:00:00|00:59:5.)$", board.Find("Time_Label").GetComponent<UILabel>().text);
 		Assert.True(board.Find("Grid_Parent/Day_1/Check").gameObject.activeInHierarchy);
 		Click(board, "Ok_Button");
 		Assert.Equal(500, m_PlayerPrefsManager.Gold);

@@ -37,7 +37,7 @@ public class SwimTests : FightScene
 	}
 
 	[Fact]
-	public void The_speed_up_needs_more_than_30_percent_of_the_bar_and_swimming_drains_health()
+	public void The_speed_up_pulls_the_camera_back_until_it_ends_needs_more_than_30_percent_of_the_bar_and_swimming_drains_health()
 	{
 		BuildFight();
 		Frames(2);
@@ -45,8 +45,11 @@ public class SwimTests : FightScene
 
 		Click(speedUp);
 		Assert.Equal(m_SharkState.MovingFast, m_SharkController.curState);
-		Frames(700);
+		Frames(300);
+		float fastZ = Camera.main.transform.localPosition.z;
+		Frames(400);
 		Assert.Equal(m_SharkState.MovingNormal, m_SharkController.curState);
+		Assert.True(Camera.main.transform.localPosition.z > fastZ + 1f);
 		Click(speedUp);
 		Assert.Equal(m_SharkState.MovingNormal, m_SharkController.curState);
 

@@ -107,6 +107,8 @@ public class GameTutorialTests : FightScene
 	{
 		LoadGameWithGuide();
 		Assert.False(hud.Find("Attack_Parent/Lock_Button").gameObject.activeInHierarchy);
+		Click(hud, "Attack_Parent/Attack_Button");
+		Assert.True(m_PlayerPrefsManager.Guide_Attack);
 		m_NpcController npc = First<m_NpcController>("1005");
 		npc.transform.position = shark.transform.position + shark.transform.forward * 6f;
 		for (int i = 0; i < 20 && Time.timeScale > 0; i++)
