@@ -27,7 +27,7 @@ public class FishPool : MonoBehaviour
 		{
 				this.createPosInfo = createPosInfo;
 				int id = createPosInfo.NpcId;
-				Data_Charactor oriInfo = M_Singleton<m_DataManager>.Instance._Data_Charactor [id];
+				Data_Charactor oriInfo = m_DataManager.Instance._Data_Charactor [id];
 				NpcInfo = new m_CharactorInfo ();
 				NpcInfo.MaxHp = oriInfo.BaseHP;
 				NpcInfo.CurHp = oriInfo.BaseHP;

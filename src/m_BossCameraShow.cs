@@ -30,7 +30,7 @@ public class m_BossCameraShow : MonoBehaviour
         {
             curBossID = m_BossRefresh.curBossID;
             m_GameManager.gameState = GameState.Pause;
-            m_MonoSingleton<m_BlackBoardUI>.Instance.BlackFlicker(new EventDelegate.Callback(PlayBossCameraEffect), true);
+            m_BlackBoardUI.Instance.BlackFlicker(new EventDelegate.Callback(PlayBossCameraEffect), true);
         }
     }
 
@@ -56,7 +56,7 @@ public class m_BossCameraShow : MonoBehaviour
         timer = CameraTime;
         CameraPosSet(1);
         yield return new WaitForSeconds(waitShowTime);
-        m_MonoSingleton<m_BlackBoardUI>.Instance.BlackFlicker(new EventDelegate.Callback(BackToNormalState), false);
+        m_BlackBoardUI.Instance.BlackFlicker(new EventDelegate.Callback(BackToNormalState), false);
     }
 
     void BackToNormalState()

@@ -57,7 +57,7 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
     {
         // Scale is reapplied from the character table every time the model is created, since the
         // model size can be reduced elsewhere.
-        this.transform.localScale = (M_Singleton<m_DataManager>.Instance._Data_Charactor[ID].ModelScale) * Vector3.one;
+        this.transform.localScale = (m_DataManager.Instance._Data_Charactor[ID].ModelScale) * Vector3.one;
     }
 
     void Update()
@@ -181,7 +181,7 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
 
         // Damage is dealt only when an attack animation ends, not when it starts; e.g. AttackValue
         // 40 with ratio 0.5 takes 20 HP.
-        m_MonoSingleton<m_SharkController>.Instance.ChangeHpInFight((int)(-npcInfo.AttackValue * m_FightSceneManager.npcAttackRatio));
+        m_SharkController.Instance.ChangeHpInFight((int)(-npcInfo.AttackValue * m_FightSceneManager.npcAttackRatio));
 
         //如果杀死一个小鱼，说明进入攻击状态只有一半，动画播一个就结束
         if (m_SharkController.playerInfo.CurHp <= 0)
@@ -236,11 +236,11 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
 
             FishDie();
 
-            m_MonoSingleton<m_FightUIController>.Instance.fightUI.AttackHide();
-            m_MonoSingleton<m_CameraController>.Instance.ChangeState(m_CameraController.CameraStates.Idel);
+            m_FightUIController.Instance.fightUI.AttackHide();
+            m_CameraController.Instance.ChangeState(m_CameraController.CameraStates.Idel);
         }
 
-        m_MonoSingleton<m_FightUIController>.Instance.fightUI.UpdateNpcHpDynamic(npcInfo, attackValue);
+        m_FightUIController.Instance.fightUI.UpdateNpcHpDynamic(npcInfo, attackValue);
     }
 
     private void StateChanger(m_NpcState curState)
@@ -321,17 +321,17 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
         }
 
         //补充玩家血量
-        m_MonoSingleton<m_SharkController>.Instance.ChangeHpInFight(npcInfo.RecoverHp);
+        m_SharkController.Instance.ChangeHpInFight(npcInfo.RecoverHp);
         //杀死怪物，显示奖励
         m_GameData.UpdateCoins(npcInfo.GoldReward);
-        m_MonoSingleton<m_FightUIController>.Instance.bossRewardUI.RewardEffectShow();
+        m_FightUIController.Instance.bossRewardUI.RewardEffectShow();
 
         //设置Boss将会重生一个Boss
         boss_Refresh.BossRefreshCheckAndSet();
         //这个函数一定要最后被调用，因为里面会寻找下一个奖励目标
-        m_MonoSingleton<m_SharkController>.Instance.ClearTargetTransForNpcDead(this.transform);
+        m_SharkController.Instance.ClearTargetTransForNpcDead(this.transform);
         //如果一个怪物因为玩家技能而踢出了Attack队列，就虽然死亡了，也不执行攻击状态转到Idel状态了。而是转回了Run状态
-        m_MonoSingleton<m_SharkController>.Instance.AttackEndToIdel();
+        m_SharkController.Instance.AttackEndToIdel();
 
         m_BossRefresh.HaveBossNow = false;
     }
@@ -417,9 +417,9 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
     }
     public void SetNpcInVisible()
     {
-        m_SharkController shark = m_MonoSingleton<m_SharkController>.Instance;
+        m_SharkController shark = m_SharkController.Instance;
         if (shark != null)
-            m_MonoSingleton<m_SharkController>.Instance.ClearTargetTransForNpcDead(this.transform);
+            m_SharkController.Instance.ClearTargetTransForNpcDead(this.transform);
 
         // Only disables the component while state is still the enum default, so a boss already
         // moving or attacking keeps running.

@@ -59,7 +59,7 @@ public class m_BossGoldReward : MonoBehaviour
 		
 		private void GoldShowTweenDone ()
 		{
-				m_MonoSingleton<m_AudioManager>.Instance.PlayGoldEffect ();
+				m_AudioManager.Instance.PlayGoldEffect ();
 				for (int i = 0; i < goldTweens.Length; i++) {
 						goldTweens [i].PlayForward (true);
 				}
@@ -67,7 +67,7 @@ public class m_BossGoldReward : MonoBehaviour
 		
 		private void OnAllOfTweenDone ()
 		{
-				m_MonoSingleton<m_FightUIController>.Instance.UpdateGold ();
+				m_FightUIController.Instance.UpdateGold ();
 		gameObject.SetActiveRecursively (false);
 		}
 

@@ -104,7 +104,7 @@ public class m_BossRefresh : MonoBehaviour
 
     private m_CharactorInfo GetBossInfo(int fishID)
     {
-        Data_Charactor curData = M_Singleton<m_DataManager>.Instance._Data_Charactor[fishID];
+        Data_Charactor curData = m_DataManager.Instance._Data_Charactor[fishID];
         return new m_CharactorInfo
         {
             MaxHp = curData.BaseHP,

@@ -30,7 +30,7 @@ public class m_BuyPopUp : MonoBehaviour
 		{
 				UIEventListener.Get (CloseButton).RegisterDynamicBtn (ClosePopUp, UIEventListener.buttonEffect.normal);
 				UIEventListener.Get (BuyButton).RegisterDynamicBtn (OnBuyButtonClicked, UIEventListener.buttonEffect.normal);
-				playerDic = M_Singleton<m_DataManager>.Instance._Data_PlayerInfo;
+				playerDic = m_DataManager.Instance._Data_PlayerInfo;
 		}
 
 		private void OnBuyButtonClicked (GameObject button)
@@ -46,7 +46,7 @@ public class m_BuyPopUp : MonoBehaviour
 						}
 				} else {
 						if (shopManager == null) {
-								shopManager = m_MonoSingleton<m_ShopManager>.Instance;
+								shopManager = m_ShopManager.Instance;
 						}
 						shopManager.ShowRechargeSkipper (false);
 				}

@@ -138,12 +138,12 @@ public class m_CharactorSelect : MonoBehaviour
     /// </summary>
     private void Init()
     {
-        shopManager = m_MonoSingleton<m_ShopManager>.Instance;
+        shopManager = m_ShopManager.Instance;
         shopManager.OnGoldPayUpdate += UpdateGoldInfo;
         shopManager.OnShopShow += CloseCurrencyInfo;
         shopManager.OnShopClose += ShowCurrencyInfo;
 
-        playerDic = M_Singleton<m_DataManager>.Instance._Data_PlayerInfo;
+        playerDic = m_DataManager.Instance._Data_PlayerInfo;
 
         // Find all objects and components.
         leftBtn = DirectionParent.Find("Left_Button").gameObject;
@@ -497,7 +497,7 @@ public class m_CharactorSelect : MonoBehaviour
         // GUIDE
         if (m_GameData.Level == 1)
         {
-            m_MonoSingleton<m_BlackBoardUI>.Instance.NormalToBlack(() =>
+            m_BlackBoardUI.Instance.NormalToBlack(() =>
             {
                 m_LoadingManager.LoadScene("GameScene_1");
             }, CLICK_LEFT_BUTTON_INTERVAL, true);
@@ -505,7 +505,7 @@ public class m_CharactorSelect : MonoBehaviour
         // 完成2级新手引导.
         else if(m_GameData.Level == 2)
         {
-            m_MonoSingleton<m_BlackBoardUI>.Instance.NormalToBlack(() =>
+            m_BlackBoardUI.Instance.NormalToBlack(() =>
             {
                 m_LoadingManager.LoadScene("GameScene_2");
             }, CLICK_LEFT_BUTTON_INTERVAL, true);

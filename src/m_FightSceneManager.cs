@@ -183,7 +183,7 @@ public class m_FightSceneManager : m_MonoSingleton<m_FightSceneManager>
     /// </summary>
     private void SetSharkScale()
     {
-        scaleValue = M_Singleton<m_DataManager>.Instance._Data_Charactor[m_GameData.CurSharkID].ModelScale;
+        scaleValue = m_DataManager.Instance._Data_Charactor[m_GameData.CurSharkID].ModelScale;
         sharkController.transform.localScale = Vector3.one * scaleValue;
     }
 

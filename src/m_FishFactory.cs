@@ -60,7 +60,7 @@ public class m_FishFactory : MonoBehaviour
     void InitData()
     {
         // Scene row key combines level and shark; level 3 with shark 102 reads key 30102.
-        Data_Scene curData = M_Singleton<m_DataManager>.Instance._Data_Scene[m_GameData.Level * 10000 + m_GameData.CurSharkID];
+        Data_Scene curData = m_DataManager.Instance._Data_Scene[m_GameData.Level * 10000 + m_GameData.CurSharkID];
 
         fishPools = new FishPool[posCount];
 
@@ -87,12 +87,12 @@ public class m_FishFactory : MonoBehaviour
         randomRefresh.parent = transform;
         randomRefresh.localPosition = Vector3.zero;
 
-        refreshInfo = M_Singleton<m_DataManager>.Instance._Data_Refresh[m_GameData.CurSharkID].RefreshWeight;
+        refreshInfo = m_DataManager.Instance._Data_Refresh[m_GameData.CurSharkID].RefreshWeight;
 
-        UpdateTaskSharkID(m_MonoSingleton<m_TaskManager>.Instance.InitTaskSharkID);
+        UpdateTaskSharkID(m_TaskManager.Instance.InitTaskSharkID);
 
         taskFishs = new m_NpcController[TASK_FISH_COUNT];
-        m_MonoSingleton<m_TaskManager>.Instance.updateTaskID = UpdateTaskSharkID;
+        m_TaskManager.Instance.updateTaskID = UpdateTaskSharkID;
     }
 
     /// <summary>
@@ -202,7 +202,7 @@ public class m_FishFactory : MonoBehaviour
     private bool CheckPosCanRefresh(Vector3 dir)
     {
         //y轴偏移量太大的不生成
-        if (m_SharkController.PlayerTrans.position.y + dir.y >= m_MonoSingleton<m_CameraController>.Instance.WaterHeight - DISTANCE_OFFSET_TO_WATER_PLANE)
+        if (m_SharkController.PlayerTrans.position.y + dir.y >= m_CameraController.Instance.WaterHeight - DISTANCE_OFFSET_TO_WATER_PLANE)
         {
             return false;
         }
@@ -291,7 +291,7 @@ public class m_FishFactory : MonoBehaviour
     /// </summary>
     public m_CharactorInfo GetNpcInfo(int ID)
     {
-        Data_Charactor curData = M_Singleton<m_DataManager>.Instance._Data_Charactor[ID];
+        Data_Charactor curData = m_DataManager.Instance._Data_Charactor[ID];
         return new m_CharactorInfo
         {
             MaxHp = curData.BaseHP,

@@ -23,10 +23,10 @@ public class m_LoadingManager : MonoBehaviour
 				Time.timeScale = 1;
 				StopAllCoroutines ();
 				// Dropping the pools makes the next scene build fresh ones.
-				M_Singleton<PoolManager>.Instance.ClearPools ();
+				PoolManager.Instance.ClearPools ();
 				CleanMemory ();
 				// Loading only starts once the fade-in callback fires.
-				m_MonoSingleton<m_BlackBoardUI>.Instance.BlackToNormal (LoadScene, 1.0f);
+				m_BlackBoardUI.Instance.BlackToNormal (LoadScene, 1.0f);
 				m_BackListener.ChangeBaseListner (null);
 		}
 

@@ -52,7 +52,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		SetFishScale (int.Parse(gameObject.name));
 	}
 	private void SetFishScale(int ID){
-		transform.localScale = M_Singleton<m_DataManager>.Instance._Data_Charactor[ID].ModelScale*Vector3.one;
+		transform.localScale = m_DataManager.Instance._Data_Charactor[ID].ModelScale*Vector3.one;
 	}
 
 	private void Update () {
@@ -438,7 +438,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		m_Anim ["Dead"].speed = 2.0f;
 		m_Anim.CrossFade ("Dead",0.2f, PlayMode.StopAll);
 		deadTimer = 0;
-		PoolObj_Blood fishdeadEffect = M_Singleton<PoolManager>.Instance.GetBloodPool ().GetGameObject ();
+		PoolObj_Blood fishdeadEffect = PoolManager.Instance.GetBloodPool ().GetGameObject ();
 		fishdeadEffect.transform.parent = transform;
 		fishdeadEffect.transform.localPosition = Vector3.zero;
 		fishdeadEffect.transform.localScale = transform.localScale;

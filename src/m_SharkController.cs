@@ -165,7 +165,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		animator = GetComponent<m_Animator>();
 		SetSharkState(m_SharkState.MovingIdel);
 
-		sharkOffset = m_MonoSingleton<m_FightSceneManager>.Instance.sharkOffset;
+		sharkOffset = m_FightSceneManager.Instance.sharkOffset;
 
 		playerTrans = transform;
 
@@ -173,14 +173,14 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		mainCam = Camera.main;
 
 		//UI
-		fightUI = m_MonoSingleton<m_FightUIController>.Instance.fightUI;
+		fightUI = m_FightUIController.Instance.fightUI;
 		fightUI.AttackHandler += PlayerAttackMethod;
 		fightUI.AttackCDHandler += SetWillAtttack;
 		bodyTrans = transform.Find(m_GameData.CurSharkID.ToString());
 
-		m_MonoSingleton<m_FightUIController>.Instance.revivePopup.reviveHandler += PlayerRevive;
+		m_FightUIController.Instance.revivePopup.reviveHandler += PlayerRevive;
 
-		Data_PlayerInfo playerInfoData = M_Singleton<m_DataManager>.Instance._Data_PlayerInfo[m_GameData.CurSharkID];
+		Data_PlayerInfo playerInfoData = m_DataManager.Instance._Data_PlayerInfo[m_GameData.CurSharkID];
 		// Drain per second is a ratio of max health at the current level, so a tougher shark loses
 		// proportionally more per tick.
 		loseHpValue = playerInfoData.ValueLose * playerInfoData.HelthValue[m_GameData.CurSharkLevel];
@@ -203,8 +203,8 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		//when game start，we need get data from pp
 		int sharkId = m_GameData.CurSharkID;
 		int sharkLevel = m_PlayerPrefsManager.GetSharkLevel(sharkId);
-		Data_PlayerInfo playerInfoData = M_Singleton<m_DataManager>.Instance._Data_PlayerInfo[m_GameData.CurSharkID];
-		Data_Charactor sharkData = M_Singleton<m_DataManager>.Instance._Data_Charactor[sharkId];
+		Data_PlayerInfo playerInfoData = m_DataManager.Instance._Data_PlayerInfo[m_GameData.CurSharkID];
+		Data_Charactor sharkData = m_DataManager.Instance._Data_Charactor[sharkId];
 
 		playerInfo = new m_CharactorInfo();
 		playerInfo.AttackValue = playerInfoData.AttackValue[sharkLevel];
@@ -225,7 +225,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		//when game start，we need get data from pp
 		int sharkId = m_GameData.CurSharkID;
 		int sharkLevel = m_PlayerPrefsManager.GetSharkLevel(sharkId);
-		Data_PlayerInfo playerInfoData = M_Singleton<m_DataManager>.Instance._Data_PlayerInfo[m_GameData.CurSharkID];
+		Data_PlayerInfo playerInfoData = m_DataManager.Instance._Data_PlayerInfo[m_GameData.CurSharkID];
 
 		playerInfo.AttackValue = playerInfoData.AttackValue[sharkLevel];
 
@@ -352,7 +352,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 			if(attackToNormalTimer > attackToNormalDelayTime) {
 				isStartAttackToNormalTimer = false;
 				SetSharkState(m_SharkState.MovingIdel);
-				m_MonoSingleton<m_CameraController>.Instance.ChangeState(m_CameraController.CameraStates.Idel);
+				m_CameraController.Instance.ChangeState(m_CameraController.CameraStates.Idel);
 
 				if(attackEndHandler != null) {
 					attackEndHandler();
@@ -405,12 +405,12 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		}
 
 		if(deltaHp < 0) {
-			m_MonoSingleton<m_FightUIController>.Instance.bloodEffect.StartBloodEffect();
-			m_MonoSingleton<m_CameraController>.Instance.SetCameraShakeEffect();
+			m_FightUIController.Instance.bloodEffect.StartBloodEffect();
+			m_CameraController.Instance.SetCameraShakeEffect();
 		}
 
 		// In test mode the hit feedback still plays but health stays unchanged.
-		if(m_MonoSingleton<m_GameManager>.Instance.IsTestMode) {
+		if(m_GameManager.Instance.IsTestMode) {
 			return;
 		}
 		ChangeHp(deltaHp);
@@ -425,7 +425,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		// Clamped into 0..MaxHp, so healing cannot overshoot and death fires exactly once at 0,
 		// since ChangeHpInFight ignores further changes while CurHp is 0.
 		playerInfo.CurHp = Mathf.Clamp(playerInfo.CurHp + deltaHp, 0, playerInfo.MaxHp);
-		m_MonoSingleton<m_FightUIController>.Instance.UpdateHpSlider(playerInfo.CurHp);
+		m_FightUIController.Instance.UpdateHpSlider(playerInfo.CurHp);
 		if(playerInfo.CurHp == 0) {
 			PlayerDead();
 		}
@@ -436,7 +436,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 	/// </summary>
 
 	public void PlayerDead() {
-		m_MonoSingleton<m_FightUIController>.Instance.fightUI.AttackHide();
+		m_FightUIController.Instance.fightUI.AttackHide();
 		curState = m_SharkState.Dead;
 		// A fight in progress is ended by stopping the NPC's attack if it lives, or by removing
 		// its body if it is dead.
@@ -451,21 +451,21 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		}
 		animator.DieAnimationShow();
 
-		m_MonoSingleton<m_FightSceneManager>.Instance.ResetContinueEatReference();
+		m_FightSceneManager.Instance.ResetContinueEatReference();
 
 		if(hunter != null) {
 			hunter.StopChasing(false);
 		}
 
 		// Offers revival when allowed; otherwise the run ends with the result screen.
-		if(m_MonoSingleton<m_FightUIController>.Instance.revivePopup.CanRevive) {
+		if(m_FightUIController.Instance.revivePopup.CanRevive) {
 			//Update ui,evievPopup
-			m_MonoSingleton<m_FightUIController>.Instance.revivePopup.PopupShow();
+			m_FightUIController.Instance.revivePopup.PopupShow();
 		}else {
 			//Update ui,resultPopUp
-			m_MonoSingleton<m_FightUIController>.Instance.resultPopUp.PopupShow();
+			m_FightUIController.Instance.resultPopUp.PopupShow();
 		}
-		m_MonoSingleton<m_AudioManager>.Instance.ChangeGameBgm(m_AudioManager.GameBgm.Water);
+		m_AudioManager.Instance.ChangeGameBgm(m_AudioManager.GameBgm.Water);
 
 		playerController.StopTouchState();
 
@@ -479,7 +479,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		SetSharkMoveState(m_SharkState.MovingIdel);
 		animator.DeathToNormalMove();
 
-		m_MonoSingleton<m_CameraController>.Instance.ChangeState(m_CameraController.CameraStates.Moving);
+		m_CameraController.Instance.ChangeState(m_CameraController.CameraStates.Moving);
 
 		// Revival restores full health without going through ChangeHp, so the 0-health death check
 		// is skipped.
@@ -488,13 +488,13 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 			attackNpc.ForceDisChase();
 		}
 
-		m_MonoSingleton<m_FightUIController>.Instance.UpdateHpSlider(playerInfo.CurHp);
+		m_FightUIController.Instance.UpdateHpSlider(playerInfo.CurHp);
     }
 
 	private void SetPlayerEscape() {
 		////attack npc because attack end delay,while you click escape it will be a little bit wrong.
 		AttackEndToIdelImmediatly();
-		m_MonoSingleton<m_FightUIController>.Instance.fightUI.AttackHide();
+		m_FightUIController.Instance.fightUI.AttackHide();
 		if(attackNpc != null) {
 			//show escape
 			attackNpc.StopAttack();
@@ -568,7 +568,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 
 			isRushing = false;
 			if(curState == m_SharkState.MovingFast) {
-				m_MonoSingleton<m_AudioManager>.Instance.ChangeGameBgm(m_AudioManager.GameBgm.Water);
+				m_AudioManager.Instance.ChangeGameBgm(m_AudioManager.GameBgm.Water);
 			}
 			curState = m_SharkState.AttackIdel;
 		}else {
@@ -610,7 +610,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		}
 		else {
 			//成功吃到npc
-			m_MonoSingleton<m_AudioManager>.Instance.ChangeGameBgm(m_AudioManager.GameBgm.Water);
+			m_AudioManager.Instance.ChangeGameBgm(m_AudioManager.GameBgm.Water);
 
 			if(targetTrans.name[0] == '8') {
 				animator.NormalAttackAnimShow();
@@ -648,7 +648,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 
 						SpeedFxStateSet(false);
 						SetNpcUnlock();
-						m_MonoSingleton<m_AudioManager>.Instance.FishChew();
+						m_AudioManager.Instance.FishChew();
 					}
 					else {
 						SetPlayerToAttackState(tempNpc);
@@ -815,7 +815,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 			
 			animator.SetMoveAnimationChangeEachOther(1);
 			//camera
-			m_MonoSingleton<m_CameraController>.Instance.ChangeState(m_CameraController.CameraStates.Moving);
+			m_CameraController.Instance.ChangeState(m_CameraController.CameraStates.Moving);
 			//偶发
 			StopRotate();
 			break;
@@ -825,11 +825,11 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 			if(curState == m_SharkState.MovingNormal || curState == m_SharkState.MovingIdel) {
 				curState = m_SharkState.MovingFast;
 				SpeedFxStateSet(true);
-				m_MonoSingleton<m_AudioManager>.Instance.ChangeGameBgm(m_AudioManager.GameBgm.speedUp);
+				m_AudioManager.Instance.ChangeGameBgm(m_AudioManager.GameBgm.speedUp);
 
 				animator.SetMoveAnimationChangeEachOther(2);
 				//camera
-				m_MonoSingleton<m_CameraController>.Instance.ChangeState(m_CameraController.CameraStates.Moving);
+				m_CameraController.Instance.ChangeState(m_CameraController.CameraStates.Moving);
 				//偶发
 				StopRotate();
 			}
@@ -849,8 +849,8 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 				animator.SetMoveAnimationChangeEachOther(3);
 			}
 			//camera
-			m_MonoSingleton<m_CameraController>.Instance.ChangeState(m_CameraController.CameraStates.Idel);
-			m_MonoSingleton<m_AudioManager>.Instance.ChangeGameBgm(m_AudioManager.GameBgm.Water);
+			m_CameraController.Instance.ChangeState(m_CameraController.CameraStates.Idel);
+			m_AudioManager.Instance.ChangeGameBgm(m_AudioManager.GameBgm.Water);
 			break;
 		default:
 			break;
@@ -880,7 +880,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		animator.AttackToMoveNormal();
 		
 
-		m_MonoSingleton<m_CameraController>.Instance.ChangeState(m_CameraController.CameraStates.Attack);
+		m_CameraController.Instance.ChangeState(m_CameraController.CameraStates.Attack);
         //attack npc because attack end delay,while you click escape it will be a little bit wrong.
 		//不断地发射
         ResetMoveDir();
@@ -888,7 +888,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		playerController.StopTouchState();
 		//speedEffect set false
 		SpeedFxStateSet(false);
-		m_MonoSingleton<m_AudioManager>.Instance.CheckIsSpeedUpAndSetNormalWhileAttack();
+		m_AudioManager.Instance.CheckIsSpeedUpAndSetNormalWhileAttack();
 
 		isAttackNow = false;
 	}
@@ -941,7 +941,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 	}
 
 	public void PlayerAttackAnimationEvent() {
-		m_MonoSingleton<m_CameraController>.Instance.SetCameraShakeEffect();
+		m_CameraController.Instance.SetCameraShakeEffect();
 		PlayAttackFx();
 		//animation playend to callback
 		if(m_GameManager.gameState == GameState.Finish) {
@@ -1074,11 +1074,11 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		if(LockGuideHandler != null) {
 			LockGuideHandler();
 		}
-	    m_MonoSingleton<m_FightSceneManager>.Instance.LockShow(parent);
+	    m_FightSceneManager.Instance.LockShow(parent);
 	}
 
 	private static void SetNpcUnlock() {
-	    m_MonoSingleton<m_FightSceneManager>.Instance.LockHide();
+	    m_FightSceneManager.Instance.LockHide();
 	}
 
     public static void LockObjChange(Transform trans)
@@ -1119,7 +1119,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 	private void HpLoseContinue() {
 		// Health only drains while swimming; attack, rush and death states pause it, and the timer
 		// keeps its progress.
-		if(m_MonoSingleton<m_GameManager>.Instance.IsTestMode || !IsMovingState) {
+		if(m_GameManager.Instance.IsTestMode || !IsMovingState) {
 			return;
 		}
 		if(hpLoseTimer < LOSE_HP_TIME) {

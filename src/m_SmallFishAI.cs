@@ -88,7 +88,7 @@ public class m_SmallFishAI : MonoBehaviour , IChangeNPCState{
 	}
 	//设置小鱼的体型
 	private void SetFishScale(int ID){
-		transform.localScale = M_Singleton<m_DataManager>.Instance._Data_Charactor[ID].ModelScale*Vector3.one;
+		transform.localScale = m_DataManager.Instance._Data_Charactor[ID].ModelScale*Vector3.one;
 	}
 	//小鱼状态切换
 	private void StateAction(){
