@@ -376,7 +376,7 @@ public class m_AudioManager : m_MonoSingleton<m_AudioManager>
         else
         {
             bgmSource.Play();
-            if (Application.loadedLevelName == "GameScene_1" || Application.loadedLevelName == "GameScene_2")
+            if (Application.loadedLevelName == m_LoadingManager.GAME_SCENE_1 || Application.loadedLevelName == m_LoadingManager.GAME_SCENE_2)
             {
                 gameSource.Play();
             }

@@ -131,17 +131,17 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
         {
 
             //大于0.5s的话，就不进行转角度操作，立马转过去，并开启攻击
-            if (rotateTime >= 0.5f)
+            if (rotateTime >= m_GameManager.LookAtToAttackTime)
             {
                 // Clamping to 0.5 makes the final Lerp land exactly on targetRotation (t = 1) on
                 // the same frame the attack starts.
-                rotateTime = 0.5f;
+                rotateTime = m_GameManager.LookAtToAttackTime;
                 isLookAtPlayer = true;
 
                 StartAttackMethod();
             }
 
-            transform.rotation = Quaternion.Lerp(originRotation, targetRotation, rotateTime / 0.5f);
+            transform.rotation = Quaternion.Lerp(originRotation, targetRotation, rotateTime / m_GameManager.LookAtToAttackTime);
             rotateTime += Time.deltaTime;
             return;
         }
@@ -167,7 +167,7 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
         //无论动画如何播放，只要状态机一转变到别的状态，动画就强制播放到攻击结束的地方，这样下个状态可以通过动画结束来知道下一个动画是从1开始开始的.
         if (state == m_NpcState.Dead)
         {
-            m_Anim.CrossFade("Dead", 0.2f, PlayMode.StopAll);
+            m_Anim.CrossFade(AnimationName.DEAD, 0.2f, PlayMode.StopAll);
             return;
         }
 
@@ -175,7 +175,7 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
         // of Attack by a skill stops its attack loop at the next animation end.
         if (state != m_NpcState.Attack)
         {
-            m_Anim.CrossFade("MoveNormal", 0.3f, PlayMode.StopAll);
+            m_Anim.CrossFade(AnimationName.MOVE_NORMAL, 0.3f, PlayMode.StopAll);
             return;
         }
 
@@ -186,7 +186,7 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
         //如果杀死一个小鱼，说明进入攻击状态只有一半，动画播一个就结束
         if (m_SharkController.playerInfo.CurHp <= 0)
         {
-            m_Anim.CrossFade("MoveNormal", 0.3f, PlayMode.StopAll);
+            m_Anim.CrossFade(AnimationName.MOVE_NORMAL, 0.3f, PlayMode.StopAll);
             return;
         }
 
@@ -250,7 +250,7 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
             //把状态减到最少，在保证可控的基础上
             case m_NpcState.Moving:
                 state = m_NpcState.Moving;
-                m_Anim.CrossFade("MoveNormal", 0.3f);
+                m_Anim.CrossFade(AnimationName.MOVE_NORMAL, 0.3f);
                 break;
 
             // Dead is assigned directly in FishDie, so this branch leaves state and animation
@@ -305,7 +305,7 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
         if (FishID == "1003")
         {
 
-            m_Anim.CrossFade("Dead", 0.2f);
+            m_Anim.CrossFade(AnimationName.DEAD, 0.2f);
 
             //5s后，在3s钟以内消失
             StartCoroutine(IEBossDelayVanish(5, 3f));

@@ -499,7 +499,7 @@ public class m_CharactorSelect : MonoBehaviour
         {
             m_BlackBoardUI.Instance.NormalToBlack(() =>
             {
-                m_LoadingManager.LoadScene("GameScene_1");
+                m_LoadingManager.LoadScene(m_LoadingManager.GAME_SCENE_1);
             }, CLICK_LEFT_BUTTON_INTERVAL, true);
         }
         // 完成2级新手引导.
@@ -507,7 +507,7 @@ public class m_CharactorSelect : MonoBehaviour
         {
             m_BlackBoardUI.Instance.NormalToBlack(() =>
             {
-                m_LoadingManager.LoadScene("GameScene_2");
+                m_LoadingManager.LoadScene(m_LoadingManager.GAME_SCENE_2);
             }, CLICK_LEFT_BUTTON_INTERVAL, true);
             m_Flurry.GuideGoToScene_2();
         }
@@ -913,7 +913,7 @@ public class m_CharactorSelect : MonoBehaviour
     {
         get
         {
-            if (maxSharkIndex < 5)
+            if (maxSharkIndex < SHARK_INDEX)
             {
                 DateTime temp_LastTime = m_PlayerPrefsManager.LastGreatSharkShowTime;
                 DateTime lastTime = temp_LastTime.Date;

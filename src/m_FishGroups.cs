@@ -96,7 +96,7 @@ public class m_FishGroups : MonoBehaviour
     {
         // Offsets are -1, 0 or 1 per axis scaled by 50/1.5, about 33.3, giving 9 grid points
         // around the spawn position.
-        targetPos = createPosInfo.CreatPos + new Vector3(Random.Range(-1, 2), 0, Random.Range(-1, 2)) / sphereToRectangleRatio * 50;
+        targetPos = createPosInfo.CreatPos + new Vector3(Random.Range(-1, 2), 0, Random.Range(-1, 2)) / sphereToRectangleRatio * m_GameManager.NpcMoveRadius;
         if (targetPos == lastPos)
         {
             // Retries until the point differs from the last one; with 9 candidates this ends

@@ -105,7 +105,7 @@ public class m_GameManager : m_MonoSingleton<m_GameManager>
 						break;
 					default:
 
-                        refreshRatio = 0.8f;
+                        refreshRatio = REFRESH_RATIO_NORMAL;
 						break;	
 					
 				}

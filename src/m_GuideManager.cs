@@ -596,11 +596,11 @@ public class m_GuideManager : MonoBehaviour
 
     void SetScene()
     {
-        if (Application.loadedLevelName == "MenuScene")
+        if (Application.loadedLevelName == m_LoadingManager.MAIN_SCENE)
         {
             curScene = GuideScenes.MainMenu;
         }
-        else if (Application.loadedLevelName == "GameScene_1")
+        else if (Application.loadedLevelName == m_LoadingManager.GAME_SCENE_1)
         {
             curScene = GuideScenes.Game;
         }

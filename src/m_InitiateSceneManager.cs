@@ -7,7 +7,7 @@ public class m_InitiateSceneManager : MonoBehaviour
     {
         // PlayerPrefs values must be ready before the menu reads any guide flag.
         m_PlayerPrefsManager.Init();
-        StartCoroutine(LoadSceneAsync("MenuScene"));
+        StartCoroutine(LoadSceneAsync(m_LoadingManager.MAIN_SCENE));
     }
 
     IEnumerator LoadSceneAsync(string name)

@@ -95,7 +95,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 			rushTimer += Time.deltaTime;
 			// A rush lasts until 0.6 s have accumulated, and the 1.5x speed boost applies only
 			// during that window. rushTimer restarts from 0 when a flee starts.
-			if (rushTimer > 0.6f) {
+			if (rushTimer > m_GameManager.NpcRushEscapeTime) {
 				isRushEscape = false;
 			}
 		}
@@ -114,7 +114,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		speed = Mathf.Lerp (speed, tgtSpeed, 2.0f * Time.deltaTime);
 		RushTimer ();
 		if (isRushEscape) {
-			finalSpeed = speed * 1.5f;
+			finalSpeed = speed * m_GameManager.NpcRushEscapeFactor;
 		} else {
 			finalSpeed = speed;
 		}
@@ -140,7 +140,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		if (curLevel != SharkLevel.Equal) {
 			float dis = Vector3.Distance (m_SharkController.PlayerTrans.position, transform.position);
 			if (curLevel == SharkLevel.Lower) {
-				if (dis < 30) {
+				if (dis < m_GameManager.fishEscapeDistance) {
 					if (!escapeFlag) {
 						escapeFlag = true;
 						isRushEscape = true;
@@ -198,7 +198,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 			speed = Mathf.Lerp (speed, tgtSpeed, 2.0f * Time.deltaTime);
 			RushTimer ();
 			if (isRushEscape) {
-				finalSpeed = speed * 1.5f;
+				finalSpeed = speed * m_GameManager.NpcRushEscapeFactor;
 			} else {
 				finalSpeed = speed;
 			}
@@ -245,12 +245,12 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		if (!isLookAtPlayer) {
 			// Turns toward the player over a fixed 0.5 s, then starts the first attack. The clamp
 			// keeps the Lerp factor at or below 1.
-			if (rotateTime >= 0.5f) {
-				rotateTime = 0.5f;
+			if (rotateTime >= m_GameManager.LookAtToAttackTime) {
+				rotateTime = m_GameManager.LookAtToAttackTime;
 				isLookAtPlayer = true;
 				StartAttackMethod ();
 			}
-			transform.rotation = Quaternion.Lerp (originRotation, targetRotation, rotateTime / 0.5f);
+			transform.rotation = Quaternion.Lerp (originRotation, targetRotation, rotateTime / m_GameManager.LookAtToAttackTime);
 			rotateTime += Time.deltaTime;
 		}
 	}
@@ -269,17 +269,17 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		// Called from an animation event at the hit frame. Damage is dealt only while the state is
 		// still Attack.
 		if (state == m_NpcState.Dead) {			//NPC死亡
-			m_Anim.CrossFade ("Dead", 0.2f, PlayMode.StopAll);
+			m_Anim.CrossFade (AnimationName.DEAD, 0.2f, PlayMode.StopAll);
 			return;
 		}
 		if (state != m_NpcState.Attack) {		//NPC不切换攻击动画状态
-			m_Anim.CrossFade ("MoveNormal",0.3f,PlayMode.StopAll);
+			m_Anim.CrossFade (AnimationName.MOVE_NORMAL,0.3f,PlayMode.StopAll);
 			return;
 		}
 		m_SharkController.Instance.ChangeHpInFight ((int)(-npcInfo.AttackValue*m_FightSceneManager.npcAttackRatio));
 		// Stops the attack loop once the player's HP reaches 0.
 		if (m_SharkController.playerInfo.CurHp <= 0) {
-			m_Anim.CrossFade ("MoveNormal",0.3f,PlayMode.StopAll);
+			m_Anim.CrossFade (AnimationName.MOVE_NORMAL,0.3f,PlayMode.StopAll);
 		}else{
 			ChangeDifferentAttack ();
 		}
@@ -343,8 +343,8 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 	/// </summary>
 	private void ChasingState(){
 		// Gives up the chase after travelling more than 80 m from where it started. The check
-		// compares squared distances, hence 80 * 80.
-		if (m_Tools.GetDistanceSqr (transform.position, chasingOriginPos) > 80 * 80) {
+		// compares squared distances, hence the limit squared.
+		if (m_Tools.GetDistanceSqr (transform.position, chasingOriginPos) > m_GameManager.fishChasingMaxDistance * m_GameManager.fishChasingMaxDistance) {
 			StopChasing (false);
 		} else {
 			if (!m_SharkController.IsMovingState) {		//鲨鱼不在移动状态
@@ -400,7 +400,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		switch(curState){
 		case m_NpcState.Moving:			//鱼游动状态
 			state = m_NpcState.Moving;
-			m_Anim.CrossFade("MoveNormal",0.3f);
+			m_Anim.CrossFade(AnimationName.MOVE_NORMAL,0.3f);
 			break;
 		case m_NpcState.Escaping:		//逃跑状态
 			state = m_NpcState.Escaping;
@@ -435,8 +435,8 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 	/// 设置鱼死亡表现
 	/// </summary>
 	private void SetDeadAction(){
-		m_Anim ["Dead"].speed = 2.0f;
-		m_Anim.CrossFade ("Dead",0.2f, PlayMode.StopAll);
+		m_Anim [AnimationName.DEAD].speed = 2.0f;
+		m_Anim.CrossFade (AnimationName.DEAD,0.2f, PlayMode.StopAll);
 		deadTimer = 0;
 		PoolObj_Blood fishdeadEffect = PoolManager.Instance.GetBloodPool ().GetGameObject ();
 		fishdeadEffect.transform.parent = transform;
@@ -467,8 +467,8 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		if (fishID / 1000 == 8) {
 			m_FightSceneManager.Instance.fishFactory.RemoveDeadTaskFish (this);
 		} else {
-			m_Anim ["Dead"].speed = 2.0f;
-			m_Anim.CrossFade ("Dead", 0.2f, PlayMode.StopAll);
+			m_Anim [AnimationName.DEAD].speed = 2.0f;
+			m_Anim.CrossFade (AnimationName.DEAD, 0.2f, PlayMode.StopAll);
 			RemoveDeadBody ();
 		}
 	}
@@ -579,7 +579,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		this.pool = pool;
 		this.npcInfo = npcInfo;
 		this.bornPoint = bornPoint;
-		NPC_MOVESPEED = npcInfo.MoveSpeed*0.2f;
+		NPC_MOVESPEED = npcInfo.MoveSpeed*m_GameManager.FISH_MOVE_SPEED;
 		chaseRange = npcInfo.AttackDistance;
 		m_Anim = transform.Find (gameObject.name).GetComponent<Animation> ();
 		this.npcInfo = npcInfo;

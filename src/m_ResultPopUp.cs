@@ -97,7 +97,7 @@ public class m_ResultPopUp : MonoBehaviour {
 	}
 
 	void ReturnToMenu() {
-		m_LoadingManager.LoadScene("MenuScene");
+		m_LoadingManager.LoadScene(m_LoadingManager.MAIN_SCENE);
 	}
 	
 	/// <summary>

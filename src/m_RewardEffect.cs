@@ -103,9 +103,9 @@ public class m_RewardEffect : MonoBehaviour {
 		multibleLabelAlphaTween.onFinished.Add(new EventDelegate(OnMultibleLabelAlphaTweenFinished));
 		multibleValueAlphaTween.onFinished.Add(new EventDelegate(OnMultibleValueAlphaTweenFinished));
 		
-		// The literal size matches the three coins ShowCoinEffect starts; Coin_0 to Coin_2 must
+		// The size matches the three coins ShowCoinEffect starts; Coin_0 to Coin_2 must
 		// exist under this object.
-		coinsTrans = new Transform[3];
+		coinsTrans = new Transform[COIN_NUM];
 		for (int i = 0; i < coinsTrans.Length; i++) {
 			coinsTrans[i] = transform.Find("Coin_" + i);
 		}

@@ -78,7 +78,7 @@ public class m_SelectLevel : MonoBehaviour {
 		}
 
 		m_BlackBoardUI.Instance.NormalToBlack(()=>{
-			m_LoadingManager.LoadScene("GameScene_1");
+			m_LoadingManager.LoadScene(m_LoadingManager.GAME_SCENE_1);
 		}, .4f);
 	}
 

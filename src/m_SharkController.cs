@@ -105,7 +105,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 	private ParticleSystem speedFx;
 	private bool willShowAttackFx = true;
 
-	private float speedupRemainTime = 13f;
+	private float speedupRemainTime = MAX_SPEED_UP_TIME;
 	private int moveRayLayer = 459008;
 
 	protected override void Awake () {
@@ -217,7 +217,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		playerInfo.MoveSpeed = playerInfoData.Speed;
 		// maxSpeed equals the MovingFast cruise speed, so PlayerMove's clamp never limits the fast
 		// state below its target.
-		normalSpeed = 0.2f * playerInfo.MoveSpeed;
+		normalSpeed = m_GameManager.FISH_MOVE_SPEED * playerInfo.MoveSpeed;
 		maxSpeed = normalSpeed * MOVING_FAST_RATIO;
 	}
 
@@ -514,7 +514,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 	public static float AttackDisToNpc(Transform npcTrans) {
 		// Attack range grows with both models' x scale. Example: npc scale 2 and player scale 1
 		// give 1.2 + 0.6 + 0.8 = 2.6.
-		return npcTrans.localScale.x * 0.6f + 0.6f * playerTrans.localScale.x + BORDER_UP;
+		return npcTrans.localScale.x * m_GameManager.HalfAttackDis + m_GameManager.HalfAttackDis * playerTrans.localScale.x + m_GameManager.AttackDisIgnoreScale;
 	}
 
 	private void SpeedUpTimeDown() {
@@ -538,7 +538,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		if(curState == m_SharkState.MovingNormal || curState == m_SharkState.MovingIdel) {
 			// Boost needs more than 30% of the 13 second bar, about 3.9 seconds. Once started it
 			// runs until the bar is empty, then falls back to normal.
-			if(speedupRemainTime > MAX_SPEED_UP_TIME*0.3f) {
+			if(speedupRemainTime > MAX_SPEED_UP_TIME*speedupPercent) {
 				SetSharkMoveState(m_SharkState.MovingFast);
 				fightUI.SpeedMaskConrtoll(true);
 				PlayAttackFx();
@@ -985,7 +985,7 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 		mouthBone.localPosition = Vector3.zero;
 		// Offsets the mouth point along the shark's right axis by 0.2 of its x scale so the blood
 		// appears at the bite, not at the jaw pivot.
-		mouthBone.localPosition += -transform.right * transform.localScale.x * 0.2f;
+		mouthBone.localPosition += -transform.right * transform.localScale.x * HOLD_POINT_OFFSET_WITH_MOUTH;
 		blood_Fx = Blood_fx.GetBloodFx(bloodPointTrans);
 		blood_Fx.transform.parent = mouthBone;
 		blood_Fx.transform.localPosition = Vector3.zero;

@@ -245,7 +245,7 @@ public class m_ShopManager : m_MonoSingleton<m_ShopManager> {
 		}
 		// The feature view is restored only in the menu scene, matching HideFeatureView on
 		// opening.
-		if(Application.loadedLevelName.Equals("MenuScene")){
+		if(Application.loadedLevelName.Equals(m_LoadingManager.MAIN_SCENE)){
 			Platform.CheckConditionAndShowFeatureViewIfCan();
 		}
 	}

@@ -70,11 +70,11 @@ public class m_SmallFishAI : MonoBehaviour , IChangeNPCState{
 	public void InitData(m_FishGroups group,m_CharactorInfo npcInfo,bool willSmallFishHaveAnimation){
 		curGroup = group;
 		this.npcInfo = npcInfo;
-		moveSpeed = npcInfo.MoveSpeed*0.2f;
+		moveSpeed = npcInfo.MoveSpeed*m_GameManager.FISH_MOVE_SPEED;
 		SetFishScale (int.Parse(gameObject.name));
 		if (willSmallFishHaveAnimation) {
 			// A random start phase keeps the fish in a school from swimming in sync.
-			transform.Find (gameObject.name).GetComponent<Animation> () ["MoveNormal"].normalizedTime = UnityEngine.Random.value;
+			transform.Find (gameObject.name).GetComponent<Animation> () [AnimationName.MOVE_NORMAL].normalizedTime = UnityEngine.Random.value;
 		}
 	}
 	void Awake(){
