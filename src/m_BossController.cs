@@ -419,11 +419,11 @@ public class m_BossController : MonoBehaviour, INpcAttackControll, IChangeNPCSta
     {
         m_SharkController shark = m_SharkController.Instance;
         if (shark != null)
-            m_SharkController.Instance.ClearTargetTransForNpcDead(this.transform);
+            shark.ClearTargetTransForNpcDead(this.transform);
 
-        // Only disables the component while state is still the enum default, so a boss already
-        // moving or attacking keeps running.
-        if (state == default(m_NpcState))
+        // Disables the component only in the Moving state, the one a boss starts in; a boss that
+        // is attacking keeps running.
+        if (state == m_NpcState.Moving)
             this.enabled = false;
     }
     public void RemoveDeadBody() { }

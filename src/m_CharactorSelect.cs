@@ -366,7 +366,7 @@ public class m_CharactorSelect : MonoBehaviour
         float curXIndex = curXPos / Border_X;
 
         int curXIntPart = (int)curXIndex;
-        bool IsMiddlePosition = (curXIndex == curXIntPart) ? true : false;
+        bool IsMiddlePosition = curXIndex == curXIntPart;
 
         if (!IsMiddlePosition)
         {
@@ -422,7 +422,7 @@ public class m_CharactorSelect : MonoBehaviour
 
     private Vector3 GetModelParentPos(int sharkIndex)
     {
-        return (ModelParentOriginalPos - ((float)sharkIndex) * Vector3.right * Border_X);
+        return (ModelParentOriginalPos - sharkIndex * Vector3.right * Border_X);
     }
     #endregion
 
@@ -915,8 +915,7 @@ public class m_CharactorSelect : MonoBehaviour
         {
             if (maxSharkIndex < SHARK_INDEX)
             {
-                DateTime temp_LastTime = m_PlayerPrefsManager.LastGreatSharkShowTime;
-                DateTime lastTime = temp_LastTime.Date;
+                DateTime lastTime = m_PlayerPrefsManager.LastGreatSharkShowTime.Date;
                 if (!lastTime.Equals(System.DateTime.Now.Date))
                     return true;
             }

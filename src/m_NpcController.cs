@@ -123,8 +123,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 	}
 	//检查是否偏离出生点，50m后设置为逃跑目标点
 	private void CheckMovingToSwitchEscapingState(){
-		bool flag = Vector3.Distance (transform.position, bornPoint) > REFRESH_WIDTH;
-		if (flag) {
+		if (Vector3.Distance (transform.position, bornPoint) > REFRESH_WIDTH) {
 			// Picks a point on a 50 m ring around bornPoint in the horizontal plane. Normalizing
 			// the random vector gives a distance of exactly REFRESH_WIDTH, unless both random
 			// values are zero.
@@ -214,8 +213,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		} else {								//若NPC属于直接创建并设置目标点，则需要检测路径上是否有阻挡
 			nextPos = bornPoint + new Vector3(UnityEngine.Random.Range(-1f,1f),0,UnityEngine.Random.Range(-1f,1f)).normalized * REFRESH_WIDTH;
 			Vector3 realDir = nextPos - transform.position;						//计算出鱼到目标地点的方向矢量
-			bool notHitFlag = !Physics.Raycast (transform.position, realDir.normalized, realDir.magnitude, RAY_CAST_LAYER);
-			if (!notHitFlag) {
+			if (Physics.Raycast (transform.position, realDir.normalized, realDir.magnitude, RAY_CAST_LAYER)) {
 				// When the path is blocked, the target becomes the current position. The next
 				// frame then counts as arrival and picks again.
 				nextPos = transform.position;
@@ -350,7 +348,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 			if (!m_SharkController.IsMovingState) {		//鲨鱼不在移动状态
 				// When the player stops moving, the chase ends unless the player is lock-rushing
 				// this exact fish.
-				if (m_SharkController.curState != m_SharkState.LockRush || !( m_SharkController.targetTrans == this.transform)) {
+				if (m_SharkController.curState != m_SharkState.LockRush || m_SharkController.targetTrans != this.transform) {
 					StopChasing (false);
 				}
 			}
@@ -628,7 +626,7 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 		}
 		if(m_SharkController.Instance!=null){
 			// The player's target is kept only while the player is lock-rushing this fish.
-			if (m_SharkController.curState != m_SharkState.LockRush || !( m_SharkController.targetTrans == this.transform)) {			//如果目标不是自己就不用切换攻击对象
+			if (m_SharkController.curState != m_SharkState.LockRush || m_SharkController.targetTrans != this.transform) {			//如果目标不是自己就不用切换攻击对象
 				m_SharkController.Instance.ClearTargetTransForNpcDead (transform);
 			}
 		}

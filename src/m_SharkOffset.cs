@@ -71,15 +71,15 @@ public class m_SharkOffset : MonoBehaviour
         // ±40. Example: cur 0, target 1, dt 0.02 gives 1.4.
         if (ratio > targetX)
         {
-            angle_X = Mathf.Max(new float[] { curX - deltaAngle_X * deltaTime, 
+            angle_X = Mathf.Max(curX - deltaAngle_X * deltaTime, 
                                            -maxAngle_X, 
-                                           targetX * maxAngle_X });
+                                           targetX * maxAngle_X);
         }
         else if (ratio < targetX)
         {
-            angle_X = Mathf.Min(new float[] { curX + deltaAngle_X * deltaTime, 
+            angle_X = Mathf.Min(curX + deltaAngle_X * deltaTime, 
                                            maxAngle_X, 
-                                           targetX * maxAngle_X });
+                                           targetX * maxAngle_X);
         }
 
         // The side offset follows the yaw actually reached, not the input. A yaw of 20 gives an
@@ -130,15 +130,15 @@ public class m_SharkOffset : MonoBehaviour
         // Same rate limit as the yaw, clamped to -10..30.
         if (ratio_Y > targetY)
         {
-            angle_Y = Mathf.Max(new float[] { curY - deltaAngle_Y * deltaTime, 
+            angle_Y = Mathf.Max(curY - deltaAngle_Y * deltaTime, 
                                            -maxAngle_Y_UP,
-                                           angle_Y});
+                                           angle_Y);
         }
         else if (ratio_Y < targetY)
         {
-            angle_Y = Mathf.Min(new float[] { curY + deltaAngle_Y * deltaTime, 
+            angle_Y = Mathf.Min(curY + deltaAngle_Y * deltaTime, 
                                            maxAngle_Y_DOWN,
-                                           angle_Y});
+                                           angle_Y);
         }
 
         #endregion

@@ -31,7 +31,7 @@ public class m_SmallFishAI : MonoBehaviour , IChangeNPCState{
 	public void SetNpcInVisible(){
 		this.enabled = false;
 		if(m_SharkController.Instance!=null){
-			if (m_SharkController.curState != m_SharkState.LockRush || !( m_SharkController.targetTrans == this.transform)) {			//如果目标不是自己就不用切换攻击对象
+			if (m_SharkController.curState != m_SharkState.LockRush || m_SharkController.targetTrans != this.transform) {			//如果目标不是自己就不用切换攻击对象
 				m_SharkController.Instance.ClearTargetTransForNpcDead (transform);
 			}
 		}
