@@ -11,8 +11,8 @@ public class m_GoldEffect : MonoBehaviour
         get { return isTimerStart; }
     }
 
-    private const float time_0 = .6f;
-    private const float time_1 = .4f;
+    private const float growTime = .6f;
+    private const float shrinkTime = .4f;
     private float totalTime;
 
     private bool isFoward;
@@ -59,7 +59,7 @@ public class m_GoldEffect : MonoBehaviour
         if (isFoward)
         {
             isFoward = false;
-            tweenScale.duration = time_1;
+            tweenScale.duration = shrinkTime;
             tweenScale.PlayReverse(true);
         }
         else
@@ -77,7 +77,7 @@ public class m_GoldEffect : MonoBehaviour
         label.text = "+" + GoldReward.ToString();
         // Duration is reset to the grow time, because OnTweenFinish leaves it set to the shrink
         // time.
-        tweenScale.duration = time_0;
+        tweenScale.duration = growTime;
         isFoward = true;
         isTimerStart = true;
         bezierTimer = 0;

@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class m_HealthCost : MonoBehaviour 
 {
-	const float time_0 = 0.6f;
-	const float time_1 = 0.4f;
+	const float growTime = 0.6f;
+	const float shrinkTime = 0.4f;
 	float totalTime;
 
 	/// <summary>
@@ -67,7 +67,7 @@ public class m_HealthCost : MonoBehaviour
 		{
 			isFoward = false;
 
-			tweenScale.duration = time_1;
+			tweenScale.duration = shrinkTime;
 			tweenScale.PlayReverse(true);
 		}
 		else
@@ -85,7 +85,7 @@ public class m_HealthCost : MonoBehaviour
 		gameObject.active = true;
 
 		label.text = hpCost.ToString();
-		tweenScale.duration = time_0;
+		tweenScale.duration = growTime;
 		isFoward = true;
 		isTimerStart = true;
 		bezierTimer = 0;

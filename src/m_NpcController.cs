@@ -420,10 +420,9 @@ public class m_NpcController : MonoBehaviour,INpcAttackControll,IChangeNPCState 
 	//npc死亡表现
 	private void DeadAction(){
 		if (deadTimer < DEAD_BODY_VANISH_TIME) {
-			float tmpDis=Time.deltaTime;
 			// Sinks 1 unit per second for DEAD_BODY_VANISH_TIME, that is 5 units in total, before
 			// the body is removed.
-			transform.position-= Vector3.up*tmpDis;
+			transform.position-= Vector3.up*Time.deltaTime;
 			deadTimer += Time.deltaTime;
 		} else {
 			RemoveDeadBody ();

@@ -906,12 +906,12 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 				isLookAtTarget = true;
 
 			}else {
-				var temp = rotateTime / ROTATE_STOP_TIME;
-				transform.rotation = Quaternion.Lerp(originRotation, targetRotation, temp);
+				var normalizedTime = rotateTime / ROTATE_STOP_TIME;
+				transform.rotation = Quaternion.Lerp(originRotation, targetRotation, normalizedTime);
 				// Lerps from the current value rather than a stored start, so the body rotation
 				// eases out non-linearly during the 0.5 seconds.
-				bodyTrans.localRotation = Quaternion.Lerp(bodyTrans.localRotation, Quaternion.identity, temp);
-				transform.localPosition = Vector3.Lerp(originPos, targetPos, temp);
+				bodyTrans.localRotation = Quaternion.Lerp(bodyTrans.localRotation, Quaternion.identity, normalizedTime);
+				transform.localPosition = Vector3.Lerp(originPos, targetPos, normalizedTime);
 				rotateTime += Time.deltaTime;
 			}
 		}
@@ -1130,9 +1130,9 @@ public class m_SharkController : m_MonoSingleton<m_SharkController> {
 			// 0.2 carried over.
 			curLoseHpSum += loseHpValue;
 			if(curLoseHpSum >= 1f) {
-				var temp = (int)curLoseHpSum;
-				curLoseHpSum -= temp;
-				ChangeHp(-temp);
+				var wholeHp = (int)curLoseHpSum;
+				curLoseHpSum -= wholeHp;
+				ChangeHp(-wholeHp);
 			}
 			hpLoseTimer = 0f;
 		}
